@@ -1,0 +1,59 @@
+using System;
+using System.IO;
+using System.Globalization;
+using SAPbouiCOM;
+using SAPbobsCOM;
+using SPBZ_Functions;
+using B1WizardBase;
+using System.Windows.Forms;
+using IntegracaoSync.DAL;
+using IntegracaoSync.Utils;
+using MessagingToolkit.QRCode.Codec;
+using System.Drawing.Imaging;
+using SPBZ_Functions.HANA;
+
+namespace IntegracaoSync.BLL
+{
+  class BLLFuncoes
+    {
+        /// <summary>
+        /// Parses with a comma as the decimal separator after turning every dot into a comma, so
+        /// "2.5" gives 2.5. Because of the replacement, "1.234,5" becomes "1,234,5" and fails to
+        /// parse.
+        /// </summary>
+        public static double TropicalizaNumero(String Num)
+        {
+            CultureInfo ci = new CultureInfo("");
+            ci.NumberFormat.NumberDecimalSeparator = ",";
+            ci.NumberFormat.NumberGroupSeparator = ".";
+
+            Num = Num.Replace(".", ",");
+
+            return double.Parse(Num, ci);
+        }
+
+        public static void Backup(string SourceFile)
+        {
+            string strPath;
+
+            string strDiretorio = Path.GetDirectoryName(SourceFile);
+
+            // The folder name is ddMMyyyy plus unpadded hour, minute and second, e.g. 5 March 2024
+            // at 09:07:03 gives "0503202497 3" without the space, i.e. "05032024973".
+            strPath = string.Format("{0}{1}{2}{3}", DateTime.Today.Date.ToString("ddMMyyyy").ToString().Trim(),DateTime.Now.Hour.ToString(), DateTime.Now.Minute.ToString(), DateTime.Now.Second.ToString());
+            strPath = Path.Combine(strDiretorio, strPath);
+
+            // Verificar se o diretório existe
+
+            if (!Directory.Exists(strPath))
+            {
+                Directory.CreateDirectory(strPath);
+            }
+
+            // Mover o arquivo para o backup
+
+            File.Move(SourceFile, Path.Combine(strPath, Path.GetFileName(SourceFile)));
+
+        }
+    }
+}

@@ -1,0 +1,29 @@
+using System.Windows.Forms;
+using SAPbouiCOM;
+using B1WizardBase;
+using IntegracaoSync.BLL;
+
+namespace IntegracaoSync
+{
+    public class Button__SPBZ_GERARQ__btnArqBas : B1Item
+    {
+        public Button__SPBZ_GERARQ__btnArqBas()
+        {
+            FormType = "SPBZ_GERARQ";
+            ItemUID = "btnArqBas";
+        }
+
+        [B1ListenerAttribute(BoEventTypes.et_CLICK, false)]
+        public virtual void OnAfterClick(SAPbouiCOM.ItemEvent pVal)
+        {
+            bool BubbleEvent = pVal.ActionSuccess;
+
+            SAPbouiCOM.Form oForm = B1Connections.theAppl.Forms.Item(pVal.FormUID);
+            SAPbouiCOM.Item oItem = oForm.Items.Item("btnArqBas");
+            SAPbouiCOM.Button oButton = (SAPbouiCOM.Button)oItem.Specific;
+
+            var bllArquivoConf = new BLLArquivoConfiguracoes();
+            bllArquivoConf.GerarArquivoConfiguracoes(oForm);
+        }
+    }
+}

@@ -1,0 +1,57 @@
+using System.Collections.Generic;
+using System.Windows.Forms;
+using SAPbouiCOM;
+using B1WizardBase;
+
+namespace IntegracaoSync
+{
+    public class Menu__1293 : B1Menu
+    {
+        public Menu__1293()
+        {
+            MenuUID = "1293";
+        }
+        /// <summary>
+        /// Registered for the after-click event even though the method name says before.
+        /// </summary>
+        [B1ListenerAttribute(BoEventTypes.et_MENU_CLICK, false)]
+        public virtual void OnBeforeMenuClick(SAPbouiCOM.MenuEvent pVal)
+        {
+            SAPbouiCOM.Form oForm = B1Connections.theAppl.Forms.ActiveForm;
+            SAPbouiCOM.Matrix oMtx = null;
+            switch (oForm.TypeEx)
+            {
+                case "SPBZ_OSCORForm":
+                    oMtx = (SAPbouiCOM.Matrix)oForm.Items.Item("mtxItem").Specific;
+                    var dtData = oForm.DataSources.DataTables.Item("dtData");
+                    DelLineDt(oMtx, "dtData", oForm, "#");
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// Removes the table rows for the selected matrix rows, renumbers DTField from 1, and then
+        /// copies the matrix back into the table.
+        /// </summary>
+        public static void DelLineDt(Matrix oMtx, string DataTable, SAPbouiCOM.Form oForm, string DTField)
+        {
+            for (int i = 1; i <= oMtx.RowCount; i++)
+            {
+                if (oMtx.IsRowSelected(i))
+                {
+                    // Matrix rows start at 1 and table rows at 0. Removing a row moves the later
+                    // rows up by one while i keeps counting, so the indexes can move apart when
+                    // more than one row is selected.
+                    oForm.DataSources.DataTables.Item(DataTable).Rows.Remove(i - 1);
+                }
+            }
+            // Renumbers so "#" runs 1..n with no gaps, for example 1,2,4 becomes 1,2,3.
+            for (int i = 0; i < oForm.DataSources.DataTables.Item(DataTable).Rows.Count; i++)
+            {
+                int r = i + 1;
+                oForm.DataSources.DataTables.Item(DataTable).SetValue(DTField, i, r.ToString());
+            }
+            oMtx.FlushToDataSource();
+        }
+    }
+}
