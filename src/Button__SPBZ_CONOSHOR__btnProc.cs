@@ -3,9 +3,9 @@ namespace IntegracaoSync
 	using B1WizardBase;
 	using SAPbouiCOM;
 	using SPBZ_Functions;
-	using IntegracaoSync.BLL;
-	using IntegracaoSync.Entidades;
-	using IntegracaoSync.DAL;
+	using global::IntegracaoSync.BLL;
+	using global::IntegracaoSync.Entidades;
+	using global::IntegracaoSync.DAL;
 
 	
 	/// <summary>

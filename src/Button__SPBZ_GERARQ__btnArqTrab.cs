@@ -1,7 +1,7 @@
 using System.Windows.Forms;
 using SAPbouiCOM;
 using B1WizardBase;
-using IntegracaoSync.BLL;
+using global::IntegracaoSync.BLL;
 
 namespace IntegracaoSync
 {

@@ -95,9 +95,6 @@ namespace IntegracaoSync
                     oRec.MoveNext();
                 }
 
-                // The COM recordset is released explicitly because the DI API holds server
-                // resources until it is freed.
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(oRec);
                 oRec = null;
 
                 B1Connections.theAppl.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
@@ -109,8 +106,6 @@ namespace IntegracaoSync
                 B1Connections.theAppl.MessageBox("Diretório QrCode não Configurado, configure-o na tela de Configuração da Automação!", 1, "Ok", "", "");
             }
 
-            // Runs on both branches, so the configuration recordset is always released.
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(oRecConfig);
             oRecConfig = null;
          }
     }

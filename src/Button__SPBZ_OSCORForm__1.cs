@@ -37,7 +37,7 @@ namespace IntegracaoSync
                 // Any activity of parent type 191 for this order with collector status SEPA, TRAB
                 // or CORR blocks editing; quotes are doubled to keep the ID inside the SQL
                 // literal.
-                oRs.DoQuery("SELECT * FROM OCLG S0  WHERE S0.parentId = '" + Form__SPBZ_OSCORForm.oFormOSCallID.Trim().Replace("'", "''") + "' AND S0.parentType = '191'  AND S0.U_SOLVITIX_Coletor IN ('SEPA', 'TRAB', 'CORR')");
+                oRs.DoQuery("SELECT * FROM OCLG S0  WHERE S0.parentId = '" + Form__SPBZ_OSCORForm.oFormOSCallID.Trim().Replace("'", "''") + "' AND S0.parentType = '191'  AND S0.U_SBZ_Coletor IN ('SEPA', 'TRAB', 'CORR')");
 
                 if (oRs.EoF)
                 {
@@ -96,20 +96,16 @@ namespace IntegracaoSync
                     B1Connections.theAppl.MessageBox("Alteração não permitida para OS já enviada ao coletor!", 1, "Ok", "", "");
                 }
 
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(oRs);
                 oRs = null;
             }
 
             // The form closes whether or not validation passed or the save ran.
             oForm.Close();
 
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(oForm);
             oForm = null;
 
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(oItem);
             oItem = null;
 
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(Button0);
             Button0 = null;
         }
 

@@ -3,7 +3,7 @@ namespace IntegracaoSync
     using System;
     using SAPbouiCOM;
 	using B1WizardBase;
-	using IntegracaoSync.BLL;
+	using global::IntegracaoSync.BLL;
 	using SPBZ_Functions;
 	
     public class EditText__SPBZ_DEFAUTO__txtUsrCon : B1Item

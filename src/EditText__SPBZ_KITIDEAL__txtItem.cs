@@ -1,7 +1,7 @@
 using System;
 using SAPbouiCOM;
 using B1WizardBase;
-using IntegracaoSync.BLL;
+using global::IntegracaoSync.BLL;
 
 namespace IntegracaoSync
 {

@@ -2,7 +2,7 @@ namespace IntegracaoSync
 {
     using SAPbouiCOM;
 	using B1WizardBase;
-	using IntegracaoSync.BLL;
+	using global::IntegracaoSync.BLL;
 
     public class Form__SPBZ_DEFAUTO : B1Form
     {
@@ -57,7 +57,7 @@ namespace IntegracaoSync
 			((EditText)oForm.Items.Item("txtHrMax").Specific).DataBind.SetBound(true, "", "Horimetro");
 			((EditText)oForm.Items.Item("txtDirSai").Specific).DataBind.SetBound(true, "", "DirSai");
 			((EditText)oForm.Items.Item("txtDirRet").Specific).DataBind.SetBound(true, "", "DirRet");
-			((EditText)oForm.Items.Item("txtDirQrC").Specific).DataBind.SetBound(true, "", "DirQrc");
+			((EditText)oForm.Items.Item("txtDirQrC").Specific).DataBind.SetBound(true, "", "DirQrC");
 			
 			// Usage options are loaded before the saved data so the stored usage value can be
 			// matched to a combo entry.

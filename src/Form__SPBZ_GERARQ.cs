@@ -1,6 +1,6 @@
 using SAPbouiCOM;
 using B1WizardBase;
-using IntegracaoSync.BLL;
+using global::IntegracaoSync.BLL;
 
 namespace IntegracaoSync
 {

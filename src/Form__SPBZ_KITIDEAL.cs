@@ -2,7 +2,7 @@ using System;
 using SAPbobsCOM;
 using SAPbouiCOM;
 using B1WizardBase;
-using IntegracaoSync.BLL;
+using global::IntegracaoSync.BLL;
 using SPBZ_Functions;
 
 namespace IntegracaoSync

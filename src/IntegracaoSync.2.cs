@@ -9,7 +9,7 @@ namespace IntegracaoSync
     using B1WizardBase;
     using System.Web;
     using SPBZ_Functions;
-    using IntegracaoSync.BLL;
+    using global::IntegracaoSync.BLL;
     
     
     [FormAttribute("SPBZ_CENCUS", "SPBZ_CENCUS.b1f")]

@@ -33,9 +33,6 @@ namespace IntegracaoSync
                 // Only the FieldID of the first row is needed to fetch the field metadata for
                 // removal.
                 string vRetorno = (string)rs.Fields.Item(0).Value.ToString().Trim();
-                // The recordset is released before the metadata object is used. Setting rs to null
-                // stops the shared cleanup below from releasing it a second time.
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(rs);
                 rs = null;
                 SAPbobsCOM.UserFieldsMD oUTD = (SAPbobsCOM.UserFieldsMD)B1WizardBase.B1Connections.diCompany.GetBusinessObject(SAPbobsCOM.BoObjectTypes.oUserFields);
                 if (oUTD.GetByKey("OCLG", int.Parse(vRetorno)) == true)
@@ -44,7 +41,6 @@ namespace IntegracaoSync
                 System.Threading.Thread.Sleep(5000);
             }
             if (rs != null)
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(rs);
             rs = null;
             GC.Collect();
 
@@ -56,7 +52,6 @@ namespace IntegracaoSync
             // objects are not created again, even if some of them are missing.
             if (rs.RecordCount == 0)
             {
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(rs);
                 rs = null;
                 GC.Collect();
 
@@ -93,7 +88,6 @@ namespace IntegracaoSync
                 finally
                 {
                     oPrg.Stop();
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(oPrg);
                 }
             }
 
@@ -212,7 +206,6 @@ namespace IntegracaoSync
                         oPrg.Text = "Criando " + oUserTablesMD.TableName;
                         oPrg.Value = oPrg.Value + 1;
                         errCode = oUserTablesMD.Add();
-                        System.Runtime.InteropServices.Marshal.ReleaseComObject(oUserTablesMD);
                         oUserTablesMD = null;
                         GC.Collect();
                         break;
@@ -222,7 +215,6 @@ namespace IntegracaoSync
                         oPrg.Text = "Criando " + oUserFieldsMD.Name;
                         oPrg.Value = oPrg.Value + 1;
                         errCode = oUserFieldsMD.Add();
-                        System.Runtime.InteropServices.Marshal.ReleaseComObject(oUserFieldsMD);
                         oUserFieldsMD = null;
                         GC.Collect();
                         break;
@@ -272,7 +264,6 @@ namespace IntegracaoSync
 
             int iRet = oUserObjectMD.Add();
 
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(oUserObjectMD);
             GC.Collect();
         }
 
@@ -399,7 +390,6 @@ namespace IntegracaoSync
                         returnValue = B1WizardBase.B1Connections.diCompany.GetLastErrorDescription();
                 }
 
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(oFS);
                 oFS = null;
                 GC.Collect();
             }

@@ -19,7 +19,7 @@ namespace IntegracaoSync
             // already open and the user only sees a warning.
             try
             {
-                SAPbouiCOM.Form oForm = B1Connections.theAppl.Forms.GetForm("SPBZ_CONOSHOR", 0);
+                SAPbouiCOM.Form oForm = B1Connections.theAppl.Forms.GetForm("SPBZ_CONOSHOR", 1);
                 B1Connections.theAppl.StatusBar.SetText("Formulário já esta aberto", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_Warning);
             }
             catch

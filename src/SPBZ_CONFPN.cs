@@ -26,7 +26,7 @@ namespace IntegracaoSync
             Item oItem = oForm.Items.Item("btnCar");
             Button oButton = ((Button)(oItem.Specific));
 
-            new IntegracaoSync.BLL.BLLConferenciaHorimetro().LerArquivoHorimetro(oForm);
+            new global::IntegracaoSync.BLL.BLLConferenciaHorimetro().LerArquivoHorimetro(oForm);
         }
     }
 
@@ -49,8 +49,8 @@ namespace IntegracaoSync
             Item oItem = oForm.Items.Item("btnProc");
             Button oButton = ((Button)(oItem.Specific));
 
-            new IntegracaoSync.BLL.BLLConferenciaHorimetro().Processar(oForm);
-            new IntegracaoSync.BLL.BLLConferenciaHorimetro().LerArquivoHorimetro(oForm);
+            new global::IntegracaoSync.BLL.BLLConferenciaHorimetro().Processar(oForm);
+            new global::IntegracaoSync.BLL.BLLConferenciaHorimetro().LerArquivoHorimetro(oForm);
         }
     }
  

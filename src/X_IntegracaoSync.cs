@@ -8,7 +8,7 @@ namespace IntegracaoSync
     using B1WizardBase;
     using System.Web;
     using System.Runtime.InteropServices;
-    using IntegracaoSync.BLL;
+    using global::IntegracaoSync.BLL;
 
     [FormAttribute("60110", "Nova_OSac.b1f")]
     [CompilerGenerated()]
@@ -65,11 +65,8 @@ namespace IntegracaoSync
                     B1Connections.theAppl.MessageBox("Atualize (Gravar) a tela antes de acessar itens!", 1, "Ok", "", "");
                 }
 
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(oForm);
                 oForm = null;
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(oItem);
                 oItem = null;
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(oButton);
                 oButton = null;
         }
     }

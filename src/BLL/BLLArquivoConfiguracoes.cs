@@ -3,8 +3,7 @@ namespace IntegracaoSync.BLL
     using System;
     using System.IO;
     using System.Text;
-    using IntegracaoSync.DAL;
-    using IntegracaoSync.OBJ;
+    using global::IntegracaoSync.DAL;
     using SAPbobsCOM;
     using SAPbouiCOM;
     using System.Runtime.InteropServices;
@@ -191,7 +190,6 @@ namespace IntegracaoSync.BLL
                 GerarArquivoMecanicos(oForm);
                 oProgressBar.Value += 1;
                 oProgressBar.Stop();
-                Marshal.ReleaseComObject(oProgressBar);
                 B1WizardBase.B1Connections.theAppl.StatusBar.SetText("7 Arquivos gerados", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_Success);
             }
             catch (Exception ex)
@@ -199,7 +197,6 @@ namespace IntegracaoSync.BLL
                 if (oProgressBar != null)
                 {
                     oProgressBar.Stop();
-                    Marshal.ReleaseComObject(oProgressBar);
                 }
                 B1WizardBase.B1Connections.theAppl.MessageBox(ex.Message, 1, "OK", "", "");
             }

@@ -278,7 +278,6 @@ namespace IntegracaoSync.BLL
                 BLLOs.AtualizaOS(DAL.DALOrdemServico.tp_Os.Separacao);
                 oProgress.Value = oProgress.Value + 1;
                 oProgress.Stop();
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(oProgress);
                 B1WizardBase.B1Connections.theAppl.StatusBar.SetText("3 Arquivos gerados", SAPbouiCOM.BoMessageTime.bmt_Medium,
                                  SAPbouiCOM.BoStatusBarMessageType.smt_Success);
             }
@@ -289,7 +288,6 @@ namespace IntegracaoSync.BLL
                 try
                 {
                     oProgress.Stop();
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(oProgress);
                 }
                 catch { }
                 B1WizardBase.B1Connections.theAppl.MessageBox(E.Message, 1, "OK", "", "");

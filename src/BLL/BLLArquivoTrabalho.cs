@@ -223,14 +223,12 @@ namespace IntegracaoSync.BLL
                 BLLOs.AtualizaOS(DAL.DALOrdemServico.tp_Os.Trabalho);
                 oProgress.Value = oProgress.Value + 1;
                 oProgress.Stop();
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(oProgress);
                 B1WizardBase.B1Connections.theAppl.StatusBar.SetText("3 Arquivos gerados", SAPbouiCOM.BoMessageTime.bmt_Medium,
                                  SAPbouiCOM.BoStatusBarMessageType.smt_Success);
             }
             catch (Exception E)
             {
                 oProgress.Stop();
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(oProgress);
                 B1WizardBase.B1Connections.theAppl.MessageBox(E.Message, 1, "OK", "", "");
 
             }

@@ -7,7 +7,6 @@ namespace IntegracaoSync.BLL
     using global::IntegracaoSync.DAL;
     using global::System.Windows.Forms;
     using global::System.Runtime.InteropServices;
-    using global::IntegracaoSync.OBJ;
 
     class BLLAtividades
     {
@@ -30,23 +29,23 @@ namespace IntegracaoSync.BLL
             {
                 case DALOrdemServico.tp_Os.Separacao:
                     SAPActivities.Notes = "Separação gerada";
-                    SAPActivities.UserFields.Fields.Item("U_SOLVITIX_Coletor").Value = "SEPA";
+                    SAPActivities.UserFields.Fields.Item("U_SBZ_Coletor").Value = "SEPA";
                     break;
                 case DALOrdemServico.tp_Os.Trabalho:
                     SAPActivities.Notes = "Trabalho gerado";
-                    SAPActivities.UserFields.Fields.Item("U_SOLVITIX_Coletor").Value = "TRAB";
+                    SAPActivities.UserFields.Fields.Item("U_SBZ_Coletor").Value = "TRAB";
                     break;
                 case DALOrdemServico.tp_Os.Transferencia:
                     SAPActivities.Notes = "Transferência gerada";
-                    SAPActivities.UserFields.Fields.Item("U_SOLVITIX_Coletor").Value = "TRANSF";
+                    SAPActivities.UserFields.Fields.Item("U_SBZ_Coletor").Value = "TRANSF";
                     break;
                 case DALOrdemServico.tp_Os.Remessa:
                     SAPActivities.Notes = "Remessa gerada";
-                    SAPActivities.UserFields.Fields.Item("U_SOLVITIX_Coletor").Value = "REME";
+                    SAPActivities.UserFields.Fields.Item("U_SBZ_Coletor").Value = "REME";
                     break;
                 case DALOrdemServico.tp_Os.Esboco_Alerta:
                     SAPActivities.Notes = "Esboço de remessa gerado";
-                    SAPActivities.UserFields.Fields.Item("U_SOLVITIX_Coletor").Value = "ESBO";
+                    SAPActivities.UserFields.Fields.Item("U_SBZ_Coletor").Value = "ESBO";
                     SAPActivities.DurationType = SAPbobsCOM.BoDurations.du_Days;
                     SAPActivities.Reminder = SAPbobsCOM.BoYesNoEnum.tYES;
                     SAPActivities.ReminderPeriod = 0;
@@ -57,7 +56,7 @@ namespace IntegracaoSync.BLL
                     break;
                 case DALOrdemServico.tp_Os.Corretiva:
                     SAPActivities.Notes = "OS corretiva gerada";
-                    SAPActivities.UserFields.Fields.Item("U_SOLVITIX_Coletor").Value = "CORR";
+                    SAPActivities.UserFields.Fields.Item("U_SBZ_Coletor").Value = "CORR";
                     if (!String.IsNullOrEmpty(NumeroOSColetor.Trim()))
                         SAPActivities.Details = NumeroOSColetor;
                     else
@@ -78,7 +77,6 @@ namespace IntegracaoSync.BLL
             }
             else
             {
-                Marshal.ReleaseComObject(SAPActivities);
                 SAPActivities = null;
                 return int.Parse(B1WizardBase.B1Connections.diCompany.GetNewObjectKey());
             }
@@ -103,15 +101,15 @@ namespace IntegracaoSync.BLL
             {
                 case DALOrdemServico.tp_Os.Separacao:
                     SAPActivities.Notes = "Separação gerada";
-                    SAPActivities.UserFields.Fields.Item("U_SOLVITIX_Coletor").Value = "SEPA";
+                    SAPActivities.UserFields.Fields.Item("U_SBZ_Coletor").Value = "SEPA";
                     break;
                 case DALOrdemServico.tp_Os.Trabalho:
                     SAPActivities.Notes = "Trabalho gerado";
-                    SAPActivities.UserFields.Fields.Item("U_SOLVITIX_Coletor").Value = "TRAB";
+                    SAPActivities.UserFields.Fields.Item("U_SBZ_Coletor").Value = "TRAB";
                     break;
                 case DALOrdemServico.tp_Os.Transferencia:
                     SAPActivities.Notes = "Transferência gerada";
-                    SAPActivities.UserFields.Fields.Item("U_SOLVITIX_Coletor").Value = "TRANSF";
+                    SAPActivities.UserFields.Fields.Item("U_SBZ_Coletor").Value = "TRANSF";
                     if (!String.IsNullOrEmpty(DocKey))
                     {
                         SAPActivities.DocType = (int)DocType;
@@ -120,7 +118,7 @@ namespace IntegracaoSync.BLL
                     break;
                 case DALOrdemServico.tp_Os.Remessa:
                     SAPActivities.Notes = "Remessa gerada";
-                    SAPActivities.UserFields.Fields.Item("U_SOLVITIX_Coletor").Value = "REME";
+                    SAPActivities.UserFields.Fields.Item("U_SBZ_Coletor").Value = "REME";
                     if (!String.IsNullOrEmpty(DocKey))
                     {
                         SAPActivities.DocType = (int)DocType;
@@ -129,7 +127,7 @@ namespace IntegracaoSync.BLL
                     break;
                 case DALOrdemServico.tp_Os.Esboco_Alerta:
                     SAPActivities.Notes = "Esboço de remessa gerado";
-                    SAPActivities.UserFields.Fields.Item("U_SOLVITIX_Coletor").Value = "ESBO";
+                    SAPActivities.UserFields.Fields.Item("U_SBZ_Coletor").Value = "ESBO";
                     SAPActivities.DurationType = SAPbobsCOM.BoDurations.du_Days;
                     SAPActivities.Reminder = SAPbobsCOM.BoYesNoEnum.tYES;
                     SAPActivities.ReminderPeriod = 0;
@@ -140,7 +138,7 @@ namespace IntegracaoSync.BLL
                     break;
                 case DALOrdemServico.tp_Os.Corretiva:
                     SAPActivities.Notes = "OS corretiva gerada";
-                    SAPActivities.UserFields.Fields.Item("U_SOLVITIX_Coletor").Value = "CORR";
+                    SAPActivities.UserFields.Fields.Item("U_SBZ_Coletor").Value = "CORR";
                     if (!String.IsNullOrEmpty(DocKey))
                     {
                         SAPActivities.DocType = (int)DocType;

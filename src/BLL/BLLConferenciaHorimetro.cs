@@ -231,7 +231,6 @@ namespace IntegracaoSync.BLL
 
                 }
                 oProgressBar.Stop();
-                Marshal.ReleaseComObject(oProgressBar);
 
                 if (aux == true)
                 {
@@ -272,7 +271,6 @@ namespace IntegracaoSync.BLL
                 // oProgressBar is created inside the try, so it is still null if the failure
                 // happens before CreateProgressBar.
                 oProgressBar.Stop();
-                Marshal.ReleaseComObject(oProgressBar);
                 B1Connections.theAppl.MessageBox(erro.Message, 1, "OK", "", "");
             }
         }

@@ -6,8 +6,8 @@ using System.IO;
 using B1WizardBase;
 using SAPbobsCOM;
 using SAPbouiCOM;
-using IntegracaoSync.Entidades;
-using IntegracaoSync.DAL;
+using global::IntegracaoSync.Entidades;
+using global::IntegracaoSync.DAL;
 
 namespace IntegracaoSync.BLL
 {
@@ -87,19 +87,19 @@ namespace IntegracaoSync.BLL
                         // call may already carry a separation date. The first query gives the more
                         // specific message when both conditions hold.
                         case "SEPARADA":
-                           QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.parentId = '" + I.ToString() + "' AND T0.parentType = '191' AND T0.U_SOLVITIX_Coletor = 'SEPA' AND T1.U_SOLVITIX_DtSep IS NOT NULL");
+                           QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.parentId = '" + I.ToString() + "' AND T0.parentType = '191' AND T0.U_SBZ_Coletor = 'SEPA' AND T1.U_SBZ_DtSep IS NOT NULL");
                            if (!QueryOs.EoF)
                            {
                               throw new Exception("Já foi gerada separação para a OS " + I.ToString());
                            }
 
-                           QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.parentId = '" + I.ToString() + "' AND T0.parentType = '191' AND T0.U_SOLVITIX_Coletor = 'SEPA'");
+                           QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.parentId = '" + I.ToString() + "' AND T0.parentType = '191' AND T0.U_SBZ_Coletor = 'SEPA'");
                            if (QueryOs.EoF)
                            {
                               throw new Exception("O arquivo de separação para a OS " + I.ToString() + " não foi gerado");
                            }
 
-                           QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.parentId = '" + I.ToString() + "' AND T0.parentType = '191' AND T1.U_SOLVITIX_DtSep IS NOT NULL");
+                           QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.parentId = '" + I.ToString() + "' AND T0.parentType = '191' AND T1.U_SBZ_DtSep IS NOT NULL");
                            if (!QueryOs.EoF)
                            {
                               throw new Exception("Já foi gerada separação para a OS " + I.ToString());
@@ -118,18 +118,18 @@ namespace IntegracaoSync.BLL
                         // Completion needs an earlier SEPA activity, no REME activity yet, and a
                         // separation date filled in.
                         case "CONCLUIDO":
-                           QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.parentId = '" + I.ToString() + "' AND T0.parentType = '191' AND T0.U_SOLVITIX_Coletor = 'SEPA'");
+                           QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.parentId = '" + I.ToString() + "' AND T0.parentType = '191' AND T0.U_SBZ_Coletor = 'SEPA'");
                            if (QueryOs.EoF)
                            {
                               throw new Exception("O arquivo de separação para a OS " + I.ToString() + " não foi gerado");
                            }
 
-                           QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.parentId = '" + I.ToString() + "' AND T0.parentType = '191' AND T0.U_SOLVITIX_Coletor = 'REME'");
+                           QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.parentId = '" + I.ToString() + "' AND T0.parentType = '191' AND T0.U_SBZ_Coletor = 'REME'");
                            if (!QueryOs.EoF)
                            {
                               throw new Exception("OS " + I.ToString() + " já foi concluída");
                            }
-                           QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.parentId = '" + I.ToString() + "' AND T0.parentType = '191' AND (T1.U_SOLVITIX_DtSep IS NULL OR T1.U_SOLVITIX_DtSep = '')");
+                           QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.parentId = '" + I.ToString() + "' AND T0.parentType = '191' AND (T1.U_SBZ_DtSep IS NULL OR T1.U_SBZ_DtSep = '')");
                            if (!QueryOs.EoF)
                            {
                               throw new Exception("A data de separação da OS " + I.ToString() + " esta em branco");
@@ -168,12 +168,12 @@ namespace IntegracaoSync.BLL
 
                            // Duplicate checks here match on the activity Details text, not on call
                            // I. Quotes are doubled to keep the literal intact.
-                           QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.Details = '" + OS.Trim().Replace("'", "''") + "' AND T0.parentType = '191' AND T0.U_SOLVITIX_Coletor = 'CORR'");
+                           QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.Details = '" + OS.Trim().Replace("'", "''") + "' AND T0.parentType = '191' AND T0.U_SBZ_Coletor = 'CORR'");
                            if (!QueryOs.EoF)
                            {
                               throw new Exception("Já foi gerada correção para a OS " + I.ToString());
                            }
-                           QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.Details = '" + OS.Trim().Replace("'", "''") + "' AND T0.parentType = '191' AND (T1.U_SOLVITIX_DtSep IS NULL OR T1.U_SOLVITIX_DtSep = '')");
+                           QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.Details = '" + OS.Trim().Replace("'", "''") + "' AND T0.parentType = '191' AND (T1.U_SBZ_DtSep IS NULL OR T1.U_SBZ_DtSep = '')");
                            if (!QueryOs.EoF)
                            {
                               throw new Exception("A data de separação da OS " + OS.Trim() + " esta em branco");
@@ -202,7 +202,6 @@ namespace IntegracaoSync.BLL
                   }
                }
                ProgressBar.Stop();
-               System.Runtime.InteropServices.Marshal.ReleaseComObject(ProgressBar);
                ProgressBar = null;
 
                B1Connections.theAppl.StatusBar.SetText("Movendo arquivos", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_Warning);
@@ -287,7 +286,6 @@ namespace IntegracaoSync.BLL
                if (ProgressBar != null)
                {
                   ProgressBar.Stop();
-                  System.Runtime.InteropServices.Marshal.ReleaseComObject(ProgressBar);
                }
             }
          }
@@ -702,7 +700,7 @@ namespace IntegracaoSync.BLL
             Recordset qOs = ((Recordset)(B1Connections.diCompany.GetBusinessObject(BoObjectTypes.BoRecordset)));
             if (NumeroOrdemServico.Trim().Length > 10)
             {
-                qOs.DoQuery("SELECT callID FROM OSCL WHERE U_SOLVITIX_CodChamColetor = '" + NumeroOrdemServico.Trim().Replace("'", "''") + "'");
+                qOs.DoQuery("SELECT callID FROM OSCL WHERE U_SBZ_CodChamColetor = '" + NumeroOrdemServico.Trim().Replace("'", "''") + "'");
                 if (!string.IsNullOrEmpty(qOs.Fields.Item("callID").Value.ToString()))
                 {
                     OrdemId = int.Parse(qOs.Fields.Item("callID").Value.ToString());
@@ -727,7 +725,7 @@ namespace IntegracaoSync.BLL
         {
             bool Possui = false;
             Recordset qOs = ((Recordset)(B1Connections.diCompany.GetBusinessObject(BoObjectTypes.BoRecordset)));
-            qOs.DoQuery("SELECT * FROM OSCL WHERE CallId=" + callID.ToString() + " AND ISNULL(U_SOLVITIX_TpItem,'N') = 'S'");
+            qOs.DoQuery("SELECT * FROM OSCL WHERE CallId=" + callID.ToString() + " AND ISNULL(U_SBZ_TpItem,'N') = 'S'");
             if (qOs.RecordCount > 0)
                 Possui = true;
             return Possui;

@@ -1,6 +1,6 @@
 using SAPbouiCOM;
 using System;
-using IntegracaoSync.DAL;
+using global::IntegracaoSync.DAL;
 using SAPbobsCOM;
 using B1WizardBase;
 

@@ -2,10 +2,9 @@ using System;
 using Utils;
 using SAPbouiCOM;
 using SAPbobsCOM;
-using IntegracaoSync.DAL;
+using global::IntegracaoSync.DAL;
 using SPBZ_Functions;
 using B1WizardBase;
-using SPBZ_Functions.HANA;
 
 namespace IntegracaoSync.BLL
 {

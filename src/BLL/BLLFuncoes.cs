@@ -6,11 +6,9 @@ using SAPbobsCOM;
 using SPBZ_Functions;
 using B1WizardBase;
 using System.Windows.Forms;
-using IntegracaoSync.DAL;
-using IntegracaoSync.Utils;
+using global::IntegracaoSync.DAL;
 using MessagingToolkit.QRCode.Codec;
 using System.Drawing.Imaging;
-using SPBZ_Functions.HANA;
 
 namespace IntegracaoSync.BLL
 {

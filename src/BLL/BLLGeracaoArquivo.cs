@@ -1,5 +1,5 @@
 using SAPbouiCOM;
-using IntegracaoSync.DAL;
+using global::IntegracaoSync.DAL;
 
 namespace IntegracaoSync.BLL
 {

@@ -1,7 +1,7 @@
 using System;
 using SAPbouiCOM;
 using SAPbobsCOM;
-using IntegracaoSync.DAL;
+using global::IntegracaoSync.DAL;
 
 namespace IntegracaoSync.BLL
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Data;
-using IntegracaoSync.DAL;
+using global::IntegracaoSync.DAL;
 using SAPbobsCOM;
 using System.Windows.Forms;
 using SPBZ_Functions;

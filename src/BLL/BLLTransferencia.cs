@@ -1,9 +1,8 @@
 using System;
 using System.Data;
-using IntegracaoSync.DAL;
+using global::IntegracaoSync.DAL;
 using System.Windows.Forms;
 using SAPbobsCOM;
-using IntegracaoSync.DAO;
 using B1WizardBase;
 
 namespace IntegracaoSync.BLL
@@ -21,7 +20,7 @@ namespace IntegracaoSync.BLL
             ServiceCalls oServiceCalls = (SAPbobsCOM.ServiceCalls)B1WizardBase.B1Connections.diCompany.GetBusinessObject(BoObjectTypes.oServiceCalls);
             SAPbouiCOM.DataTable oDtGrid = oForm.DataSources.DataTables.Item("DtItemOs");
             SAPbouiCOM.Matrix oMatrix = (SAPbouiCOM.Matrix)oForm.Items.Item("mtxItensOs").Specific;
-            DALConfiguracaoAutomacao dalConfAut = new IntegracaoSync.DAL.DALConfiguracaoAutomacao();
+            DALConfiguracaoAutomacao dalConfAut = new global::IntegracaoSync.DAL.DALConfiguracaoAutomacao();
             DALDepositos dalDepositos = new DALDepositos();
             DALItens dalItem = new DALItens();
             BLLConferenciaOSHorItens bllOsHrItens = new BLLConferenciaOSHorItens();

@@ -51,18 +51,18 @@ namespace IntegracaoSync.DAL
         {
             Recordset rs = (Recordset)B1WizardBase.B1Connections.diCompany.GetBusinessObject(BoObjectTypes.BoRecordset);
 
-            rs.DoQuery(String.Format("SELECT T1.U_SOLVITIX_BPLId, T1.insID FROM OSCL T0 INNER JOIN OINS T1 ON T0.insID = T1.insID WHERE T0.CallID = '{0}'", CallID.ToString()));
+            rs.DoQuery(String.Format("SELECT T1.U_SBZ_BPLId, T1.insID FROM OSCL T0 INNER JOIN OINS T1 ON T0.insID = T1.insID WHERE T0.CallID = '{0}'", CallID.ToString()));
 
             if (rs.RecordCount > 0)
             {
                 // The branch must be filled on the equipment card linked to the call; an empty
                 // value or no row both throw.
-                if (String.IsNullOrEmpty(rs.Fields.Item("U_SOLVITIX_BPLId").Value.ToString().Trim()))
+                if (String.IsNullOrEmpty(rs.Fields.Item("U_SBZ_BPLId").Value.ToString().Trim()))
                 {
                     throw new Exception("Filial no Cartão de equipamento não encontrado");
                 }
 
-                return Int32.Parse(rs.Fields.Item("U_SOLVITIX_BPLId").Value.ToString().Trim());
+                return Int32.Parse(rs.Fields.Item("U_SBZ_BPLId").Value.ToString().Trim());
             }
             else
             {

@@ -14,7 +14,7 @@ namespace IntegracaoSync.DAL
             Recordset rs = (Recordset)B1WizardBase.B1Connections.diCompany.GetBusinessObject(BoObjectTypes.BoRecordset);
 
             // The caller gets the recordset positioned on that row, or at EoF if it is missing.
-            rs.DoQuery("SELECT * FROM [@DRARORIO_DEFAUTO] WHERE Code = '1'");
+            rs.DoQuery("SELECT * FROM [@SPBZ_DEFAUTO] WHERE Code = '1'");
 
             return rs;
         }
@@ -23,7 +23,7 @@ namespace IntegracaoSync.DAL
         {
             Recordset rs = (Recordset)B1WizardBase.B1Connections.diCompany.GetBusinessObject(BoObjectTypes.BoRecordset);
 
-            rs.DoQuery("SELECT U_DirSai FROM [@DRARORIO_DEFAUTO] WHERE Code = '1'");
+            rs.DoQuery("SELECT U_DirSai FROM [@SPBZ_DEFAUTO] WHERE Code = '1'");
 
             if (!rs.EoF)
             {
@@ -41,7 +41,7 @@ namespace IntegracaoSync.DAL
         {
             Recordset rs = (Recordset)B1WizardBase.B1Connections.diCompany.GetBusinessObject(BoObjectTypes.BoRecordset);
 
-            rs.DoQuery("SELECT U_DirRet FROM [@DRARORIO_DEFAUTO] WHERE Code = '1'");
+            rs.DoQuery("SELECT U_DirRet FROM [@SPBZ_DEFAUTO] WHERE Code = '1'");
 
             if (!rs.EoF)
             {
@@ -60,7 +60,7 @@ namespace IntegracaoSync.DAL
         {
             Recordset rs = (Recordset)B1WizardBase.B1Connections.diCompany.GetBusinessObject(BoObjectTypes.BoRecordset);
 
-            rs.DoQuery("SELECT U_HorMax FROM [@DRARORIO_DEFAUTO] WHERE Code = '1'");
+            rs.DoQuery("SELECT U_HorMax FROM [@SPBZ_DEFAUTO] WHERE Code = '1'");
 
             if (!rs.EoF)
             {
@@ -76,7 +76,7 @@ namespace IntegracaoSync.DAL
         {
             Recordset rs = (Recordset)B1WizardBase.B1Connections.diCompany.GetBusinessObject(BoObjectTypes.BoRecordset);
 
-            rs.DoQuery("SELECT U_UtiNf FROM [@DRARORIO_DEFAUTO] WHERE Code = '1'");
+            rs.DoQuery("SELECT U_UtiNf FROM [@SPBZ_DEFAUTO] WHERE Code = '1'");
 
             if (!rs.EoF)
             {
@@ -98,7 +98,7 @@ namespace IntegracaoSync.DAL
 
             Int32 Retorno = 0;
 
-            rs.DoQuery("SELECT T1.empID FROM [@DRARORIO_DEFAUTO] T0 INNER JOIN OHEM T1 ON T0.U_UsrCont = T1.userId WHERE T0.Code = '1'");
+            rs.DoQuery("SELECT T1.empID FROM [@SPBZ_DEFAUTO] T0 INNER JOIN OHEM T1 ON T0.U_UsrCont = T1.userId WHERE T0.Code = '1'");
 
             // No row here also means the user has no linked employee, not only that the settings
             // are missing.
@@ -132,13 +132,13 @@ namespace IntegracaoSync.DAL
 
             Int32 Retorno = 0;
 
-            rs.DoQuery("select U_SOLVITIX_Oper from OCRD where CardCode='" + (customer ?? "").Replace("'", "''") + "'");
+            rs.DoQuery("select U_SBZ_Oper from OCRD where CardCode='" + (customer ?? "").Replace("'", "''") + "'");
 
             if (!rs.EoF)
             {
                 try
                 {
-                    var splt = rs.Fields.Item("U_SOLVITIX_Oper").Value.ToString().Trim().Split('-');
+                    var splt = rs.Fields.Item("U_SBZ_Oper").Value.ToString().Trim().Split('-');
                     Retorno = Int32.Parse(splt[0].Trim());
                 }
                 catch
@@ -159,13 +159,13 @@ namespace IntegracaoSync.DAL
 
             Int32 Retorno = 0;
 
-            rs.DoQuery("select U_SOLVITIX_Oper from OBPL where BPLid='" + (BPLId ?? "").Replace("'", "''") + "'");
+            rs.DoQuery("select U_SBZ_Oper from OBPL where BPLid='" + (BPLId ?? "").Replace("'", "''") + "'");
 
             if (!rs.EoF)
             {
                 try
                 {
-                    var splt = rs.Fields.Item("U_SOLVITIX_Oper").Value.ToString().Trim().Split('-');
+                    var splt = rs.Fields.Item("U_SBZ_Oper").Value.ToString().Trim().Split('-');
                     Retorno = Int32.Parse(splt[0].Trim());
                 }
                 catch
@@ -187,7 +187,7 @@ namespace IntegracaoSync.DAL
 
             Int32 Retorno = 0;
 
-            rs.DoQuery("SELECT U_UsrCont FROM [@DRARORIO_DEFAUTO] T0 WHERE Code = '1'");
+            rs.DoQuery("SELECT U_UsrCont FROM [@SPBZ_DEFAUTO] T0 WHERE Code = '1'");
 
             if (!rs.EoF)
             {

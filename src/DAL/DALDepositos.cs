@@ -53,13 +53,13 @@ namespace IntegracaoSync.DAL
                 Recordset rs = (Recordset)B1WizardBase.B1Connections.diCompany.GetBusinessObject(BoObjectTypes.BoRecordset);
             
 
-                rs.DoQuery(String.Format("SELECT U_SOLVITIX_Dep FROM OCRD WHERE CardCode='{0}'", (CardCode ?? "").Replace("'", "''")));
+                rs.DoQuery(String.Format("SELECT U_SBZ_Dep FROM OCRD WHERE CardCode='{0}'", (CardCode ?? "").Replace("'", "''")));
 
                 if (!rs.EoF)
                 {
                     // The field is read as "code - name" and only the code is kept, e.g. "01 -
                     // Main" gives "01".
-                    if (!String.IsNullOrWhiteSpace(rs.Fields.Item("U_SOLVITIX_Dep").Value.ToString())) Retorno = rs.Fields.Item("U_SOLVITIX_Dep").Value.ToString().Trim().Split('-')[0].Trim();
+                    if (!String.IsNullOrWhiteSpace(rs.Fields.Item("U_SBZ_Dep").Value.ToString())) Retorno = rs.Fields.Item("U_SBZ_Dep").Value.ToString().Trim().Split('-')[0].Trim();
                 }
             }
             catch 
@@ -76,12 +76,12 @@ namespace IntegracaoSync.DAL
             {
                 Recordset rs = (Recordset)B1WizardBase.B1Connections.diCompany.GetBusinessObject(BoObjectTypes.BoRecordset);
 
-                rs.DoQuery(String.Format("SELECT U_SOLVITIX_Dep FROM OBPL WHERE BPLId='{0}'", (BPLId ?? "").Replace("'", "''")));
+                rs.DoQuery(String.Format("SELECT U_SBZ_Dep FROM OBPL WHERE BPLId='{0}'", (BPLId ?? "").Replace("'", "''")));
 
                 if (!rs.EoF)
                 {
                     // Same "code - name" format and empty fallback as the customer version.
-                    if (!String.IsNullOrWhiteSpace(rs.Fields.Item("U_SOLVITIX_Dep").Value.ToString())) Retorno = rs.Fields.Item("U_SOLVITIX_Dep").Value.ToString().Trim().Split('-')[0].Trim();
+                    if (!String.IsNullOrWhiteSpace(rs.Fields.Item("U_SBZ_Dep").Value.ToString())) Retorno = rs.Fields.Item("U_SBZ_Dep").Value.ToString().Trim().Split('-')[0].Trim();
                 }
             }
             catch
