@@ -65,7 +65,7 @@ namespace SAPbouiCOM
         internal Form OpenForm(Form f, string key = null)
         {
             if (forms.Any(x => x.UniqueID == f.UniqueID)) throw new Exception("Form - Already exists: " + f.UniqueID);
-            formCount++;
+            f.Opened = ++formCount;
             forms.Add(f);
             if (!Pair(b => ItemEv(f, BoEventTypes.et_FORM_LOAD, b), () => Activate(f))) { forms.Remove(f); return null; }
             if (key != null) Pair(b => DataEv(f, BoEventTypes.et_FORM_DATA_LOAD, b, key), () => f.LoadRecord(key));
@@ -140,7 +140,7 @@ namespace SAPbouiCOM
         // The count-th open form of the type, counting from 1.
         public Form GetForm(string Type, int Count)
         {
-            var l = app.forms.Where(f => f.TypeEx == Type).ToList();
+            var l = app.forms.Where(f => f.TypeEx == Type).OrderBy(f => f.Opened).ToList();
             return Count >= 1 && Count <= l.Count ? l[Count - 1] : throw new Exception($"Form - Not found: {Type} {Count}");
         }
 

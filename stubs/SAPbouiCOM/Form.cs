@@ -13,6 +13,7 @@ namespace SAPbouiCOM
         BoFormMode mode = BoFormMode.fm_OK_MODE;
         internal Application App;
         internal Form Parent;
+        internal int Opened; // order of opening (the form's instance order)
         internal string ObjectType = "", KeyColumn = "";
         internal readonly Dictionary<string, bool> menus = new Dictionary<string, bool>();
         public string UniqueID { get; internal set; }
