@@ -35,8 +35,8 @@ namespace IntegracaoSync
             if (!string.IsNullOrEmpty(fAuxiliar.SFile))
             {
                 ((SAPbouiCOM.UserDataSource)form.DataSources.UserDataSources.Item("DirQrC")).Value = fAuxiliar.SFile;
-                // The form is put in OK mode after the path is stored.
-                form.Mode = SAPbouiCOM.BoFormMode.fm_OK_MODE;
+                // The form is put in update mode so that OK saves the new path.
+                form.Mode = SAPbouiCOM.BoFormMode.fm_UPDATE_MODE;
             }
         }
     }

@@ -23,7 +23,7 @@ namespace SAPbouiCOM
                 string line;
                 var input = new StreamReader(Console.OpenStandardInput(), new UTF8Encoding(false));
                 while ((line = input.ReadLine()) != null && line.Trim() != "quit")
-                    if (line.Trim() != "") ui.Invoke((Action)(() => Execute(line)));
+                    if (line.Trim() != "") RunCommand(ui, input, () => Execute(line));
                 ui.Invoke((Action)(() => { AppEvent?.Invoke(BoAppEventTypes.aet_ShutDown); System.Windows.Forms.Application.Exit(); }));
                 Environment.Exit(0);
             }) { IsBackground = true }.Start();
