@@ -43,7 +43,7 @@ namespace IntegracaoSync
         /// </summary>
         public static void DelLineDt(SAPbouiCOM.Matrix oMtx, string DataTable, SAPbouiCOM.Form oForm, string DTField)
         {
-            for (int i = 1; i <= oMtx.RowCount; i++)
+            for (int i = oMtx.RowCount; i >= 1; i--)
             {
                 if (oMtx.IsRowSelected(i))
                 {

@@ -146,8 +146,15 @@ namespace SAPbouiCOM
             if (it.Specific is Folder fo) { fo.Select(); return; }
             if (!(it.Specific is Button) || !forms.Contains(f)) return;
             if (it.UniqueID == "2") { f.Close(); return; }
-            if (it.UniqueID != "1") return;
             bool bound = f.ObjectType != "" && f.Main != null;
+            if (mode == BoFormMode.fm_FIND_MODE && bound && (it.UniqueID == "1" || it.UniqueID == f.FindButton))
+            {
+                string found = f.FindKey();
+                if (found == null) Status("Nenhum registro correspondente encontrado", BoStatusBarMessageType.smt_Error);
+                else Pair(b => DataEv(f, BoEventTypes.et_FORM_DATA_LOAD, b, found), () => f.LoadRecord(found));
+                return;
+            }
+            if (it.UniqueID != "1") return;
             if (mode == BoFormMode.fm_OK_MODE) f.Close();
             else if (mode == BoFormMode.fm_ADD_MODE && bound)
             {

@@ -14,7 +14,7 @@ namespace SAPbouiCOM
         internal Application App;
         internal Form Parent;
         internal int Opened; // order of opening (the form's instance order)
-        internal string ObjectType = "", KeyColumn = "";
+        internal string ObjectType = "", KeyColumn = "", FindButton = "1";
         internal readonly Dictionary<string, bool> menus = new Dictionary<string, bool>();
         public string UniqueID { get; internal set; }
         public string TypeEx { get; internal set; }
@@ -40,7 +40,7 @@ namespace SAPbouiCOM
             set
             {
                 if (Parent != null) { Parent.Mode = value; return; }
-                if (value == BoFormMode.fm_ADD_MODE && mode != value && Main != null) { Main.Clear(); Main.rows.Add(Main.NewRow()); }
+                if ((value == BoFormMode.fm_ADD_MODE || value == BoFormMode.fm_FIND_MODE) && mode != value && Main != null) { Main.Clear(); Main.rows.Add(Main.NewRow()); }
                 mode = value;
             }
         }
@@ -84,6 +84,17 @@ namespace SAPbouiCOM
             return db.GetValue(Key, db.Offset);
         }
 
+        // Find mode's search: the key of the first record matching the values typed into the form's bound fields.
+        internal string FindKey()
+        {
+            var db = Main;
+            var cols = Items.list.Where(i => i.DataBind.DataBound && string.Equals(i.DataBind.TableName, db.TableName, StringComparison.OrdinalIgnoreCase)
+                && i.DataBind.Alias != "" && i.Value != "").Select(i => i.DataBind.Alias).Distinct().ToList();
+            string where = cols.Count == 0 ? "" : " WHERE " + string.Join(" AND ", cols.Select((c, n) => $"\"{c}\" = @p{n}"));
+            var t = CompanyDb.Query($"SELECT \"{Key}\" FROM \"{db.TableName}\"{where} ORDER BY \"{Key}\" LIMIT 1", cols.Select(c => db.DbValue(c, db.Offset)).ToArray());
+            return t.Rows.Count > 0 ? t.Rows[0][0].ToString() : null;
+        }
+
         internal void UpdateRecord()
         {
             var db = Main;
@@ -101,7 +112,7 @@ namespace SAPbouiCOM
             var f = new Form(app)
             {
                 UniqueID = uid ?? A(x, "uid", A(x, "FormType")), TypeEx = A(x, "FormType"), Title = A(x, "title"),
-                Width = I(x, "width"), Height = I(x, "height"), ObjectType = A(x, "ObjectType"), KeyColumn = A(x, "KeyColumn"), PaneLevel = I(x, "pane")
+                Width = I(x, "width"), Height = I(x, "height"), ObjectType = A(x, "ObjectType"), KeyColumn = A(x, "KeyColumn"), FindButton = A(x, "FindButton", "1"), PaneLevel = I(x, "pane")
             };
             var ds = x.Element("datasources");
             foreach (var d in ds?.Descendants("dbdatasources").Descendants("datasource") ?? Enumerable.Empty<XElement>())
