@@ -24,7 +24,6 @@ namespace SAPbobsCOM
         public string Subject { get => rec.S("subject"); set => rec["subject"] = value; }
         public int TechnicianCode { get => rec.I("technician"); set => rec["technician"] = value; }
         public int ProblemType { get => rec.I("problemTyp"); set => rec["problemTyp"] = value; }
-        public int CallType { get => rec.I("callType"); set => rec["callType"] = value; }
         public int Status { get => rec.I("status"); set => rec["status"] = value; }
 
         public bool GetByKey(int serviceCallID)
@@ -114,7 +113,6 @@ namespace SAPbobsCOM
         static readonly string actions = "CMTNO", durations = "SMHD";
 
         public UserFields UserFields => new UserFields(rec);
-        public int ContactCode => rec.I("ClgCode");
         public BoActivities Activity { get => (BoActivities)Math.Max(0, actions.IndexOf((rec.S("Action") + "N")[0])); set => rec["Action"] = actions[(int)value].ToString(); }
         public int HandledBy { get => rec.I("AttendUser"); set => rec["AttendUser"] = value; }
         public string CardCode { get => rec.S("CardCode"); set => rec["CardCode"] = value; }
@@ -275,7 +273,6 @@ namespace SAPbobsCOM
         Rec rec = new Rec("OINS", "insID");
 
         public UserFields UserFields => new UserFields(rec);
-        public int EquipmentCardNum => rec.I("insID");
         public string CustomerCode { get => rec.S("customer"); set => rec["customer"] = value; }
         public string ItemCode { get => rec.S("itemCode"); set => rec["itemCode"] = value; }
         public string InternalSerialNum { get => rec.S("internalSN"); set => rec["internalSN"] = value; }
@@ -363,15 +360,6 @@ namespace SAPbobsCOM
             p.SetProperty("Code", rec.S("Code"));
             return p;
         }
-
-        public GeneralData GetByParams(GeneralDataParams p)
-        {
-            var rec = new Rec(table, "Code");
-            if (!rec.Load(p.GetProperty("Code"))) throw new DiException(-1, "Registro não encontrado");
-            return new GeneralData(rec);
-        }
-
-        public void Update(GeneralData data) => data.Rec.Update();
 
         public void Delete(GeneralDataParams p) =>
             CompanyDb.Execute($"DELETE FROM {CompanyDb.Quote(table)} WHERE Code = @p0", p.GetProperty("Code"));

@@ -20,7 +20,6 @@ namespace SAPbobsCOM
         static int errorCode;
         static string errorText = "", newKey = "";
 
-        public bool Connected => CompanyDb.Connection != null;
         public int Version => 930000;
         public BoXmlExportTypes XmlExportType { get; set; }
         public UserTables UserTables { get; } = new UserTables();
@@ -79,9 +78,7 @@ namespace SAPbobsCOM
             if (option == BoWfTransOpt.wf_Commit) t.Commit(); else t.Rollback();
         }
 
-        public int GetLastErrorCode() => errorCode;
         public string GetLastErrorDescription() => errorText;
-        public void GetLastError(out int errCode, out string errMsg) { errCode = errorCode; errMsg = errorText; }
         public string GetNewObjectKey() => newKey;
 
         // Runs one DI operation: 0 and its new key on success, else the error code and message.

@@ -28,11 +28,7 @@ namespace SAPbobsCOM
 
         public int RecordCount => table.Rows.Count;
         public bool EoF => position >= table.Rows.Count;
-        public bool BoF => position <= 0;
-        public void MoveFirst() => position = 0;
         public void MoveNext() { if (position < table.Rows.Count) position++; }
-        public void MovePrevious() { if (position > 0) position--; }
-        public void MoveLast() => position = Math.Max(0, table.Rows.Count - 1);
 
         // Past the last row (or on an empty result) a field reads as its type's default.
         public Fields Fields => new Fields(table.Columns.Cast<DataColumn>().Select(c => new Field(c.Caption,

@@ -14,7 +14,6 @@ namespace SAPbouiCOM
         public string UniqueID { get; internal set; }
         public DataColumns Columns { get; }
         public DataRows Rows { get; }
-        public bool IsEmpty => rows.Count == 0;
 
         internal DataTable(string uid) { UniqueID = uid; Columns = new DataColumns(this); Rows = new DataRows(this); }
 
@@ -27,7 +26,6 @@ namespace SAPbouiCOM
 
         public void Clear() { rows.Clear(); Columns.list.Clear(); }
 
-        public void ExecuteQuery(string sql) => Fill(CompanyDb.Query(CompanyDb.Translate(sql)));
 
         internal void Fill(System.Data.DataTable src)
         {

@@ -16,7 +16,6 @@ namespace SAPbouiCOM
         public bool InnerEvent { get; internal set; }
         public bool ItemChanged { get; internal set; }
         public int CharPressed { get; internal set; }
-        public int Modifiers { get; internal set; }
     }
 
     public interface IChooseFromListEvent

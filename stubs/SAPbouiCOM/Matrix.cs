@@ -95,7 +95,6 @@ namespace SAPbouiCOM
 
         public bool IsRowSelected(int Row) => selected.Contains(Row);
 
-        public int GetNextSelectedRow(int AfterRow = 0, int Order = 0) => selected.Where(x => x > AfterRow).DefaultIfEmpty(-1).First();
 
         public void SetCellFocus(int Row, int ColumnIndex) { }
     }
