@@ -42,7 +42,8 @@ namespace IntegracaoSync
 			if (!string.IsNullOrEmpty(WindowUtil.SFile))
 			{
 				oForm.DataSources.UserDataSources.Item("DirSai").Value = WindowUtil.SFile;
-				oForm.Mode = BoFormMode.fm_UPDATE_MODE;
+				if (oForm.Mode != BoFormMode.fm_ADD_MODE)
+					oForm.Mode = BoFormMode.fm_UPDATE_MODE;
 			}
 		}
 

@@ -40,7 +40,8 @@ namespace IntegracaoSync
 			if (!string.IsNullOrEmpty(WindowUtil.SFile))
 			{
 				oForm.DataSources.UserDataSources.Item("DirRet").Value = WindowUtil.SFile;
-				oForm.Mode = BoFormMode.fm_UPDATE_MODE;
+				if (oForm.Mode != BoFormMode.fm_ADD_MODE)
+					oForm.Mode = BoFormMode.fm_UPDATE_MODE;
 			}
 		}
 

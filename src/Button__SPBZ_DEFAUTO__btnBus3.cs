@@ -35,8 +35,9 @@ namespace IntegracaoSync
             if (!string.IsNullOrEmpty(fAuxiliar.SFile))
             {
                 ((SAPbouiCOM.UserDataSource)form.DataSources.UserDataSources.Item("DirQrC")).Value = fAuxiliar.SFile;
-                // The form is put in update mode so that OK saves the new path.
-                form.Mode = SAPbouiCOM.BoFormMode.fm_UPDATE_MODE;
+                // Add mode is kept; any other mode becomes update so that OK saves the new path.
+                if (form.Mode != SAPbouiCOM.BoFormMode.fm_ADD_MODE)
+                    form.Mode = SAPbouiCOM.BoFormMode.fm_UPDATE_MODE;
             }
         }
     }

@@ -34,9 +34,10 @@ namespace Tests
         public void SettingsAreAddedThenLoadedInOkModeAndUpdatedWithTheFolderDialogs()
         {
             var db = Company();
+            var first = Dir("first");
             var output = AddOn.Run(db, "menu mnuConfAuto", "show",
                 "choose txtDep 01", "choose txtUsrCon manager", "choose txtUsrCom 5", "choose txtCtTrans 1.1.01",
-                "set cmbUtil 12", "set txtHrMax 250", "set txtDirSai /tmp/sai", "show", "click 1");
+                "set cmbUtil 12", "set txtHrMax 250", "click btnBus1", "folder " + first, "show", "click 1");
             Assert.Contains("form SPBZ_DEFAUTO SPBZ_DEFAUTO fm_ADD_MODE", output);
             Assert.Contains("cmbUtil [combo] =  (options: 9=Remessa, 12=Venda)", output);
             Assert.Contains("txtDepNam [edit] = Central (disabled)", output);
@@ -45,7 +46,7 @@ namespace Tests
             Assert.Contains("txtCtTrans [edit] = 1.1.01", output);
             Assert.DoesNotContain("error:", output);
             Assert.DoesNotContain("message:", output);
-            Assert.Equal(new object[] { "1", "01", "1", "5", "1.1.01", "12", 250L, "/tmp/sai", "", "" }, Settings(db));
+            Assert.Equal(new object[] { "1", "01", "1", "5", "1.1.01", "12", 250L, first, "", "" }, Settings(db));
 
             string sai = Dir("sai"), ret = Dir("ret"), qr = Dir("qr");
             output = AddOn.Run(db, "menu mnuConfAuto", "show",
