@@ -82,10 +82,9 @@ namespace IntegracaoSync
 
                     try
                     {
-                        // The folder is concatenated with no separator, so the configured value
-                        // must end with a path separator, e.g. "C:\QR\" plus "789123" gives
+                        // The image goes inside the configured folder, e.g. "C:\QR" and "789123" give
                         // "C:\QR\789123.jpg".
-                        img.Save(((oRecConfig.Fields.Item(0)).Value).ToString().Trim() + ((oRec.Fields.Item(0)).Value).ToString().Trim() + ".jpg");
+                        img.Save(System.IO.Path.Combine(((oRecConfig.Fields.Item(0)).Value).ToString().Trim(), ((oRec.Fields.Item(0)).Value).ToString().Trim() + ".jpg"));
                     }
                     catch (Exception)
                     {

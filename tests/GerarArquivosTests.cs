@@ -48,7 +48,7 @@ INSERT INTO ""@SPBZ_ITENS_OS"" (Code, Name, U_OSCode, U_ItemCode, U_Quantity, U_
         {
             Directory.CreateDirectory(Out);
             var db = AddOn.NewCompany();
-            AddOn.Exec(db, Seed, Out, Qr + "/");
+            AddOn.Exec(db, Seed, Out, Qr);
             return db;
         }
 
@@ -88,6 +88,10 @@ INSERT INTO ""@SPBZ_ITENS_OS"" (Code, Name, U_OSCode, U_ItemCode, U_Quantity, U_
         public void SeparationWritesOneFolderPerControlUserAndLinksOneSepaActivityPerCall()
         {
             var db = Company();
+            // Call 6 takes an ideal kit with two service lines.
+            AddOn.Exec(db, @"INSERT INTO OITM (ItemCode, ItemName, ItemClass, ItmsGrpCod) VALUES ('S2','Revisao',1,200); INSERT INTO OITT (Code) VALUES ('KIT2');
+INSERT INTO ITT1 (Father, ChildNum, Code, Quantity) VALUES ('KIT2',0,'S1',1),('KIT2',1,'S2',1); INSERT INTO ""@SPBZ_KITIDEAL"" (Code, Name, U_TpCham, U_GrpItm, U_Item) VALUES ('2','2',2,200,'KIT2');
+INSERT INTO OSCL (callID, DocNum, customer, itemCode, technician, problemTyp, callType, itemGroup, status, createDate) VALUES (6,6,'C2','M6',20,1,2,200,-3,'2024-01-10')");
             var output = Run(db, "btnArqSep");
             Assert.Contains("status: 3 Arquivos gerados", output);
             // C1: its own operator and warehouse; the kit lines of class 2 are picked.
@@ -103,13 +107,13 @@ INSERT INTO ""@SPBZ_ITENS_OS"" (Code, Name, U_OSCode, U_ItemCode, U_Quantity, U_
             Assert.Equal(DateTime.Today, call2[0]);
             Assert.Equal("S", call2[1]);
             Assert.Equal(DBNull.Value, AddOn.Scalar(db, "SELECT U_SBZ_DtSep FROM OSCL WHERE callID = 1"));
-            foreach (var call in new[] { 1, 2, 4 })
+            foreach (var call in new[] { 1, 2, 4, 6 })
                 Assert.Equal(1L, Count(db, "parentId = @p0 AND parentType = 191 AND U_SBZ_Coletor = 'SEPA' AND AttendUser = 5 AND Closed = 'Y'", call));
-            Assert.Equal(3L, Count(db, "1 = 1"));
+            Assert.Equal(4L, Count(db, "1 = 1"));
 
             output = Run(db, "btnArqSep");
             Assert.Contains("message: Não há ordens de serviços pendentes", output);
-            Assert.Equal(3L, Count(db, "1 = 1"));
+            Assert.Equal(4L, Count(db, "1 = 1"));
         }
 
         [Fact]
@@ -144,24 +148,24 @@ INSERT INTO ""@SPBZ_ITENS_OS"" (Code, Name, U_OSCode, U_ItemCode, U_Quantity, U_
         public void WorkFilesGoToTheTechnicianFolderForPickedCallsAndAddATrabActivity()
         {
             var db = Company();
-            var output = Run(db, "btnArqSep", "btnArqTrab", "btnArqTrab");
-            // Only call 2 has both its SEPA activity and a separation date.
-            Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(output, "status: 3 Arquivos gerados").Count);
+            Assert.Contains("status: 3 Arquivos gerados", Run(db, "btnArqSep"));
+            // Call 2 has its SEPA activity and a separation date; call 1 gets its date (J6 sets it)
+            // and technician 23, who works with mechanic 21 too.
+            AddOn.Exec(db, "UPDATE OSCL SET U_SBZ_DtSep = '2024-02-01', technician = 23 WHERE callID = 1; INSERT INTO OHEM (empID, firstName, lastName, U_Mecanico, U_empID) VALUES (23,'Rui','Tecnico','N',21)");
+            var output = Run(db, "btnArqTrab", "btnArqTrab");
+            Assert.Contains("status: 3 Arquivos gerados", output);
             Assert.Contains("message: Não há ordens de serviços pendentes", output);
             Assert.Equal("2|Cliente Dois|Preventiva|02|M2|01\n", File_("20", "Ordem_Servico.txt"));
-            Assert.Equal("2|S1|1||02\n2|P1|3|A1|02\n", File_("20", "Itens_OS.txt"));
+            Assert.Equal(new[] { "", "2|P1|3|A1|02", "2|S1|1||02" }, File_("20", "Itens_OS.txt").Split('\n').OrderBy(l => l));
             Assert.Equal("2|1|Trocar oleo|02\n", File_("20", "Procedimentos.txt"));
+            Assert.Equal("1|Cliente Um|Preventiva|02|SN1|03\n", File_("23", "Ordem_Servico.txt"));
+            Assert.Equal("1|P1|2|A1|02\n1|P2|1|A2|02\n", File_("23", "Itens_OS.txt"));
+            Assert.False(File.Exists(Path.Combine(Out, "Itens_OS.txt")));
             var sepa = AddOn.Scalar(db, "SELECT ClgCode FROM OCLG WHERE parentId = 2 AND U_SBZ_Coletor = 'SEPA'");
             Assert.Equal(1L, Count(db, "parentId = 2 AND parentType = 191 AND U_SBZ_Coletor = 'TRAB' AND prevActvty = @p0", sepa));
-            Assert.Equal(4L, Count(db, "1 = 1"));
-
-            // Once call 1 is separated (J6 sets the date) it follows, with its kit lines.
-            AddOn.Exec(db, "UPDATE OSCL SET U_SBZ_DtSep = '2024-02-01' WHERE callID = 1");
-            Assert.Contains("status: 3 Arquivos gerados", Run(db, "btnArqTrab"));
-            Assert.EndsWith("1|Cliente Um|Preventiva|02|SN1|03\n", File_("20", "Ordem_Servico.txt"));
-            Assert.EndsWith("1|P1|2|A1|02\n1|P2|1|A2|02\n", File_("20", "Itens_OS.txt"));
             Assert.Equal(1L, Count(db, "parentId = 1 AND U_SBZ_Coletor = 'TRAB'"));
             Assert.Equal(0L, Count(db, "parentId = 4 AND U_SBZ_Coletor = 'TRAB'"));
+            Assert.Equal(5L, Count(db, "1 = 1"));
         }
 
         [Fact]

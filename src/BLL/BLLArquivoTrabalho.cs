@@ -9,14 +9,14 @@ using System.Windows.Forms;
 namespace IntegracaoSync.BLL
 {
     /// <summary>
-    /// Writes the work (Trabalho) export. Unlike the picking export, all lines of a file go to a
-    /// single folder named after the technician of the last row read.
+    /// Writes the work (Trabalho) export. Each line is appended to the file in the folder named
+    /// after its own technician.
     /// </summary>
     internal class BLLArquivoTrabalho
     {
         /// <summary>
-        /// Builds every order line in one buffer and writes it once. The third field is Name
-        /// instead of the fixed Separacao word.
+        /// Writes each order line to its technician's folder. The third field is Name instead of
+        /// the fixed Separacao word.
         /// </summary>
         private void GerarArquivoOs(SAPbouiCOM.Form oForm)
         {
@@ -35,7 +35,7 @@ namespace IntegracaoSync.BLL
 
             while (!oRst.EoF)
             {
-
+                OS.Clear();
                 OS.Append(oRst.Fields.Item("CallId").Value.ToString().Trim());
                 OS.Append("|");
                 OS.Append(oRst.Fields.Item("CardName").Value.ToString().Trim());
@@ -78,32 +78,26 @@ namespace IntegracaoSync.BLL
                 OS.AppendLine(""); //pula linha
                 Tecnico = oRst.Fields.Item("Technician").Value.ToString().Trim();
 
+                string Caminho = string.Format("{0}\\{1}", oForm.DataSources.UserDataSources.Item("Caminho").Value.ToString().Trim(),Tecnico);
+
+                //Verifica se a pasta existe, caso não exista deve ser criada
+                if (!System.IO.Directory.Exists(Caminho))
+                {
+                    System.IO.Directory.CreateDirectory(Caminho);
+                }
+
+                // Appends to the file, so repeated runs add the same orders again after the previous
+                // content.
+                System.IO.StreamWriter SW = new System.IO.StreamWriter(string.Format("{0}\\{1}", Caminho, "Ordem_Servico.txt"), true,
+                                                                           Encoding.GetEncoding(1252));
+                SW.Write(OS);
+                SW.Close();
                 oRst.MoveNext();
             }
 
-            // Only the last row's technician names the folder, so orders of other technicians are
-            // written there too.
-            string Caminho = string.Format("{0}\\{1}", oForm.DataSources.UserDataSources.Item("Caminho").Value.ToString().Trim(),Tecnico);
-
-            //Verifica se a pasta existe, caso não exista deve ser criada
-            if (!System.IO.Directory.Exists(Caminho))
-            {
-                System.IO.Directory.CreateDirectory(Caminho);
-            }
-
-            // Appends to the file, so repeated runs add the same orders again after the previous
-            // content.
-            System.IO.StreamWriter SW = new System.IO.StreamWriter(string.Format("{0}\\{1}", Caminho, "Ordem_Servico.txt"), true,
-                                                                       Encoding.GetEncoding(1252));
-            SW.Write(OS);
-            SW.Close();
 
             
         }
-        /// <summary>
-        /// With no items the technician stays empty and the file is created directly under the
-        /// chosen path.
-        /// </summary>
         private void GerarArquivoItensOs(SAPbouiCOM.Form oForm)
         {
             SAPbobsCOM.Recordset oRst;
@@ -115,7 +109,7 @@ namespace IntegracaoSync.BLL
 
             while (!oRst.EoF)
             {
-
+                IOS.Clear();
                 IOS.Append(oRst.Fields.Item("CallId").Value.ToString().Trim());
                 IOS.Append("|");
                 IOS.Append(oRst.Fields.Item("ItemCode").Value.ToString().Trim());
@@ -128,29 +122,25 @@ namespace IntegracaoSync.BLL
                 IOS.AppendLine(""); //pula linha
                 Tecnico = oRst.Fields.Item("Technician").Value.ToString().Trim();
 
+                string Caminho = string.Format("{0}\\{1}", oForm.DataSources.UserDataSources.Item("Caminho").Value.ToString().Trim(),Tecnico);
+
+                //Verifica se a pasta existe, caso não exista deve ser criada
+                if (!System.IO.Directory.Exists(Caminho))
+                {
+                    System.IO.Directory.CreateDirectory(Caminho);
+                }
+
+                System.IO.StreamWriter SW = new System.IO.StreamWriter(string.Format("{0}\\{1}", Caminho, "Itens_OS.txt"),true,
+                                                                           Encoding.GetEncoding(1252));
+                SW.Write(IOS);
+                SW.Close();
                 oRst.MoveNext();
             }
 
-            string Caminho = string.Format("{0}\\{1}", oForm.DataSources.UserDataSources.Item("Caminho").Value.ToString().Trim(),Tecnico);
-
-            //Verifica se a pasta existe, caso não exista deve ser criada
-            if (!System.IO.Directory.Exists(Caminho))
-            {
-                System.IO.Directory.CreateDirectory(Caminho);
-            }
-
-            System.IO.StreamWriter SW = new System.IO.StreamWriter(string.Format("{0}\\{1}", Caminho, "Itens_OS.txt"),true,
-                                                                       Encoding.GetEncoding(1252));
-            SW.Write(IOS);
-            SW.Close();
 
 
            
         }
-        /// <summary>
-        /// With no procedures the file goes directly under the chosen path, since the technician
-        /// stays empty.
-        /// </summary>
         private void GerarArquivoProcedimento(SAPbouiCOM.Form oForm)
         {
             SAPbobsCOM.Recordset oRst;
@@ -162,7 +152,7 @@ namespace IntegracaoSync.BLL
 
             while (!oRst.EoF)
             {
-
+                PROC.Clear();
                 PROC.Append(oRst.Fields.Item("CallId").Value.ToString().Trim());
                 PROC.Append("|");
                 PROC.Append("1");
@@ -176,21 +166,21 @@ namespace IntegracaoSync.BLL
 
                 
   
+                string Caminho = string.Format("{0}\\{1}", oForm.DataSources.UserDataSources.Item("Caminho").Value.ToString().Trim(),Tecnico);
+
+                //Verifica se a pasta existe, caso não exista deve ser criada
+                if (!System.IO.Directory.Exists(Caminho))
+                {
+                    System.IO.Directory.CreateDirectory(Caminho);
+                }
+
+                System.IO.StreamWriter SW = new System.IO.StreamWriter(string.Format("{0}\\{1}", Caminho, "Procedimentos.txt"), true,
+                                                                           Encoding.GetEncoding(1252));
+                SW.Write(PROC);
+                SW.Close();
                 oRst.MoveNext();
             }
 
-            string Caminho = string.Format("{0}\\{1}", oForm.DataSources.UserDataSources.Item("Caminho").Value.ToString().Trim(),Tecnico);
-
-            //Verifica se a pasta existe, caso não exista deve ser criada
-            if (!System.IO.Directory.Exists(Caminho))
-            {
-                System.IO.Directory.CreateDirectory(Caminho);
-            }
-
-            System.IO.StreamWriter SW = new System.IO.StreamWriter(string.Format("{0}\\{1}", Caminho, "Procedimentos.txt"), true,
-                                                                       Encoding.GetEncoding(1252));
-            SW.Write(PROC);
-            SW.Close();
 
           
         }

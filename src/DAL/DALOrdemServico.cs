@@ -123,7 +123,7 @@ namespace IntegracaoSync.DAL
                          "AND S0.U_SBZ_Coletor IN ('SEPA', 'TRAB', 'CORR')) "+
                          "AND T0.Status <> -1 AND T0.Status <> 7 AND T0.createDate >= '01/12/2015' "+
                          "AND EXISTS (SELECT * FROM [@SPBZ_ITENS_OS] WHERE U_OSCode=T0.DocNum AND U_ItemClass = 1) "+
-                         "UNION ALL "+ 
+                         "UNION "+ 
                          "SELECT T0.CallId, T8.CardName, T0.ProblemTyp, T7.WhsCode, T0.Technician, T0.InternalSN, T0.ItemCode "+ 
                            "FROM OSCL T0 " +
                             "INNER JOIN OCRD T8 ON T0.Customer = T8.CardCode " +
@@ -225,7 +225,7 @@ namespace IntegracaoSync.DAL
                         "AND T0.U_SBZ_DtSep IS NOT NULL " +
                         "AND NOT EXISTS (SELECT S1.U_OSCode FROM [@SPBZ_ITENS_OS] S1 " +
                                        "WHERE S1.U_OSCode = T0.DocNum ) "+
-                        "UNION ALL "+ 
+                        "UNION "+ 
                         "SELECT T0.CallId, T5.ItemCode, T2.U_Quantity AS Quantity, T0.Technician, T7.WhsCode, T5.U_Prateleira, T8.U_SBZ_BPLId " +
                         "FROM OSCL T0 " +
                         "INNER JOIN [@SPBZ_ITENS_OS] T2 ON T2.U_OSCode = T0.DocNum " +
