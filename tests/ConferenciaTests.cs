@@ -128,6 +128,8 @@ INSERT INTO OCLG(ClgCode,Details,parentId,parentType,U_SBZ_Coletor) VALUES(1,'',
             // every processed line and file archived
             Assert.Equal("", File.ReadAllText(Path.Combine(ret, "OS_Retorno.txt")));
             Assert.Equal(new[] { "10I.txt", "11H.txt", "11I.txt", "12H.txt", "12I.txt", "OS_Retorno.txt" }, Archived(ret));
+            Assert.Equal(new[] { "10", "11", "12" }, Directory.GetDirectories(ret).OrderBy(d => d)
+                .SelectMany(d => File.ReadAllLines(Path.Combine(d, "OS_Retorno.txt"))).Select(l => l.Split('|')[0]));
         }
 
         static string Lines(string db, string sql) =>

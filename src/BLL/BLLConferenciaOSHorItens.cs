@@ -252,10 +252,9 @@ namespace IntegracaoSync.BLL
                      TxtSWSemItem.Write(txtremover);
                      TxtSWSemItem.Close();
 
-                     // Writes only the removed line into the archive copy. A later row in the same
-                     // folder overwrites that copy.
-                     StreamWriter txt = new StreamWriter(valorDirDestino + "\\OS_Retorno.txt");
-                     txt.Write(TextMover);
+                     // Adds the removed line to the archive copy, after those of earlier rows.
+                     StreamWriter txt = new StreamWriter(valorDirDestino + "\\OS_Retorno.txt", true);
+                     txt.WriteLine(TextMover);
                      txt.Close();
 
                      // The items (I) and readings (H) files are moved only if they exist. A
