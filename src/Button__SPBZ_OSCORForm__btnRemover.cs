@@ -43,6 +43,8 @@ namespace IntegracaoSync
         /// </summary>
         public static void DelLineDt(SAPbouiCOM.Matrix oMtx, string DataTable, SAPbouiCOM.Form oForm, string DTField)
         {
+            // The rows typed or picked since the last load are copied into the data table first.
+            oMtx.FlushToDataSource();
             for (int i = oMtx.RowCount; i >= 1; i--)
             {
                 if (oMtx.IsRowSelected(i))

@@ -101,9 +101,9 @@ INSERT INTO OCLG (ClgCode, parentId, parentType, U_SBZ_Coletor) VALUES (1, 20, 1
         {
             var db = Company();
             var output = AddOn.Run(db, "open 60110 10", "click btnCadIten", "rclick mtxItem",
-                "menu 1292", "choose mtxItem colItemCod 2 P2", "set mtxItem colQuantit 2 3",
+                "menu 1292", "choose mtxItem colItemCod 2 P2",
                 "menu 1292", "choose mtxItem colItemCod 3 S1", "set mtxItem colQuantit 3 1", "menu 1292",
-                "click mtxItem # 1", "click mtxItem # 3", "click btnRemover", "show",
+                "set mtxItem colQuantit 2 3", "click mtxItem # 1", "click mtxItem # 3", "click btnRemover", "show",
                 "click mtxItem # 2", "menu 1293", "show", "click 1");
             var shows = output.Split(new[] { "\nform " }, StringSplitOptions.None);
             // Rows 1 (P1) and 3 (S1) go; P2 and the empty row stay, numbered again from 1.
