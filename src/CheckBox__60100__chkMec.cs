@@ -23,8 +23,8 @@ namespace IntegracaoSync
             SAPbouiCOM.Item oItem = ((SAPbouiCOM.Item)(oForm.Items.Item("chkMec")));
             SAPbouiCOM.CheckBox chkMec = ((SAPbouiCOM.CheckBox)(oItem.Specific));
 
-            // Reads the first "60100" instance, not necessarily the form that raised the event.
-            SAPbouiCOM.Form formEmployeesInfo = B1Connections.theAppl.Forms.GetForm("60100", 1);
+            // Works on the form that raised the event.
+            SAPbouiCOM.Form formEmployeesInfo = oForm;
 
             if (((CheckBox)(formEmployeesInfo.Items.Item("chkMec").Specific)).Checked == true)
             {

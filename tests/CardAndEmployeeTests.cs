@@ -73,7 +73,8 @@ namespace Tests
         public void TickingMechanicClearsAndDisablesTheResponsibleAndSaveStoresIt()
         {
             var db = Company();
-            var output = AddOn.Run(db, "open 60100 2", "show", "click chkMec", "show", "set MecResp 3",
+            // Employee 1's form, opened first, is left alone.
+            var output = AddOn.Run(db, "open 60100 1", "open 60100 2", "show", "click chkMec", "show", "set MecResp 3",
                 "click chkMec", "show", "click chkMec", "click 1", "quit");
             var parts = output.Split(new[] { "form " }, StringSplitOptions.None);
             Assert.Equal(4, parts.Length);
