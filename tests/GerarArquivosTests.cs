@@ -149,14 +149,15 @@ INSERT INTO OSCL (callID, DocNum, customer, itemCode, technician, problemTyp, ca
         {
             var db = Company();
             Assert.Contains("status: 3 Arquivos gerados", Run(db, "btnArqSep"));
-            // Call 2 has its SEPA activity and a separation date; call 1 gets its date (J6 sets it)
-            // and technician 23, who works with mechanic 21 too.
-            AddOn.Exec(db, "UPDATE OSCL SET U_SBZ_DtSep = '2024-02-01', technician = 23 WHERE callID = 1; INSERT INTO OHEM (empID, firstName, lastName, U_Mecanico, U_empID) VALUES (23,'Rui','Tecnico','N',21)");
+            // Call 2 has its SEPA activity and a separation date, and gets a second P1 line equal to
+            // its first; call 1 gets its date (J6 sets it) and technician 23, who works with mechanic 21 too.
+            AddOn.Exec(db, "UPDATE OSCL SET U_SBZ_DtSep = '2024-02-01', technician = 23 WHERE callID = 1; INSERT INTO OHEM (empID, firstName, lastName, U_Mecanico, U_empID) VALUES (23,'Rui','Tecnico','N',21);"
+                + "INSERT INTO \"@SPBZ_ITENS_OS\" (Code, Name, U_OSCode, U_ItemCode, U_Quantity, U_ItemClass) VALUES ('3','3','2','P1',3,'2')");
             var output = Run(db, "btnArqTrab", "btnArqTrab");
             Assert.Contains("status: 3 Arquivos gerados", output);
             Assert.Contains("message: Não há ordens de serviços pendentes", output);
             Assert.Equal("2|Cliente Dois|Preventiva|02|M2|01\n", File_("20", "Ordem_Servico.txt"));
-            Assert.Equal(new[] { "", "2|P1|3|A1|02", "2|S1|1||02" }, File_("20", "Itens_OS.txt").Split('\n').OrderBy(l => l));
+            Assert.Equal("2|S1|1||02\n2|P1|3|A1|02\n2|P1|3|A1|02\n", File_("20", "Itens_OS.txt"));
             Assert.Equal("2|1|Trocar oleo|02\n", File_("20", "Procedimentos.txt"));
             Assert.Equal("1|Cliente Um|Preventiva|02|SN1|03\n", File_("23", "Ordem_Servico.txt"));
             Assert.Equal("1|P1|2|A1|02\n1|P2|1|A2|02\n", File_("23", "Itens_OS.txt"));

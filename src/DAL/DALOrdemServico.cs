@@ -225,7 +225,7 @@ namespace IntegracaoSync.DAL
                         "AND T0.U_SBZ_DtSep IS NOT NULL " +
                         "AND NOT EXISTS (SELECT S1.U_OSCode FROM [@SPBZ_ITENS_OS] S1 " +
                                        "WHERE S1.U_OSCode = T0.DocNum ) "+
-                        "UNION "+ 
+                        "UNION ALL "+ 
                         "SELECT T0.CallId, T5.ItemCode, T2.U_Quantity AS Quantity, T0.Technician, T7.WhsCode, T5.U_Prateleira, T8.U_SBZ_BPLId " +
                         "FROM OSCL T0 " +
                         "INNER JOIN [@SPBZ_ITENS_OS] T2 ON T2.U_OSCode = T0.DocNum " +
