@@ -135,6 +135,7 @@ INSERT INTO OSCL (callID, DocNum, customer, itemCode, technician, problemTyp, ca
             var db = Company();
             AddOn.Exec(db, "UPDATE \"@SPBZ_DEFAUTO\" SET U_DepOri = ''");
             Assert.Contains("message: Depósito de origem não definido", Run(db, "btnArqSep"));
+            Assert.False(File.Exists(Path.Combine(Out, "30", "Itens_OS.txt")));
             Assert.Equal(0L, Count(db, "parentId IN (1, 4)"));
             Assert.Equal(1L, Count(db, "parentId = 2 AND U_SBZ_Coletor = 'SEPA'"));
 
@@ -167,6 +168,17 @@ INSERT INTO OSCL (callID, DocNum, customer, itemCode, technician, problemTyp, ca
             Assert.Equal(1L, Count(db, "parentId = 1 AND U_SBZ_Coletor = 'TRAB'"));
             Assert.Equal(0L, Count(db, "parentId = 4 AND U_SBZ_Coletor = 'TRAB'"));
             Assert.Equal(5L, Count(db, "1 = 1"));
+        }
+
+        [Fact]
+        public void WorkStopsWithoutOriginWarehouseBeforeWritingAnyFile()
+        {
+            var db = Company();
+            Assert.Contains("status: 3 Arquivos gerados", Run(db, "btnArqSep"));
+            AddOn.Exec(db, "UPDATE \"@SPBZ_DEFAUTO\" SET U_DepOri = ''");
+            Assert.Contains("message: Depósito de origem não definido", Run(db, "btnArqTrab"));
+            Assert.False(File.Exists(Path.Combine(Out, "20", "Itens_OS.txt")));
+            Assert.Equal(0L, Count(db, "U_SBZ_Coletor = 'TRAB'"));
         }
 
         [Fact]

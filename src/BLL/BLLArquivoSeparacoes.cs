@@ -93,7 +93,8 @@ namespace IntegracaoSync.BLL
                            SAPbobsCOM.BoObjectTypes.BoRecordset);
                 rsDepozv = business.RetornaDados();
                 // A blank company source warehouse aborts the whole export, even when a customer
-                // or branch warehouse would later replace it. Earlier rows stay in their files.
+                // or branch warehouse would later replace it. It stops on the first row, before any
+                // file of the export is written.
                 if (rsDepozv.Fields.Item("U_DepOri").Value.ToString().Trim() == "")
                 {
                     throw new Exception("Depósito de origem não definido");
@@ -260,17 +261,16 @@ namespace IntegracaoSync.BLL
 
                 // Four steps, matching the four increments below.
                 oProgress = B1WizardBase.B1Connections.theAppl.StatusBar.CreateProgressBar("Gerando arquivo de separação", 4, true);
+                oProgress.Text = "Gerando arquivo de Ordem de Serviço";
+                // The order file comes first: when no order is pending or the source warehouse is
+                // blank it throws before any file is appended.
+                GerarArquivoOs(oForm);
+                oProgress.Value = oProgress.Value + 1;
                 oProgress.Text = "Gerando arquivo de produto";
                 GerarArquivoItensOs(oForm);
                 oProgress.Value = oProgress.Value + 1;
                 oProgress.Text = "Gerando arquivo de depósitos";
                 GerarArquivoProcedimento(oForm);
-                oProgress.Value = oProgress.Value + 1;
-                oProgress.Text = "Gerando arquivo de Ordem de Serviço";
-                // The order file comes after items and procedures. When no order is pending it
-                // throws only after those two files were appended, and the order update is
-                // skipped.
-                GerarArquivoOs(oForm);
                 oProgress.Value = oProgress.Value + 1;
                 oProgress.Text = "Criando atividades";
                 // Runs only after all three files were written, so a failure in any file leaves

@@ -199,14 +199,16 @@ namespace IntegracaoSync.BLL
                 //Atualiza as ordens de serviços que não possuem itens para nula para que não sejam contabilizadas nos arquivos
                 BLLOs.AtualizaOSItensServico();
 
+                oProgress.Text = "Gerando arquivo de Ordem de Serviço";
+                // First, so that no pending order or a blank source warehouse stops the export
+                // before any file is appended.
+                GerarArquivoOs(oForm);
+                oProgress.Value = oProgress.Value + 1;
                 oProgress.Text = "Gerando arquivo de produto";
                 GerarArquivoItensOs(oForm);
                 oProgress.Value = oProgress.Value + 1;
                 oProgress.Text = "Gerando arquivo de depósitos";
                 GerarArquivoProcedimento(oForm);
-                oProgress.Value = oProgress.Value + 1;
-                oProgress.Text = "Gerando arquivo de Ordem de Serviço";
-                GerarArquivoOs(oForm);
                 oProgress.Value = oProgress.Value + 1;
                 oProgress.Text = "Criando atividades";
                 // Runs only after the three files were written.
