@@ -70,7 +70,8 @@ namespace IntegracaoSync.BLL
                     if (Utils.Funcoes.IsMultiFilial())
                     {
                         var depositoFilial = deposito.RetornaDepositoFilial(oRst.Fields.Item("U_SBZ_BPLId").Value.ToString().Trim());
-                        depos = depositoFilial;
+                        if (!string.IsNullOrWhiteSpace(depositoFilial))
+                            depos = depositoFilial;
                     }
                 }
 
