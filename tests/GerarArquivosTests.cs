@@ -124,9 +124,9 @@ INSERT INTO OSCL (callID, DocNum, customer, itemCode, technician, problemTyp, ca
             Assert.Contains("status: 3 Arquivos gerados", Run(db, "btnArqSep"));
             Assert.Equal("1|Cliente Um|Separacao|02|SN1|03\n", File_("30", "Ordem_Servico.txt"));
             Assert.Equal("4|Cliente Dois|Separacao|02|M4|02\n", File_("40", "Ordem_Servico.txt"));
-            // No branch on the call: the branch lookup gives user 0; its blank warehouse leaves the settings' one.
-            Assert.Equal("5|Cliente Dois|Separacao|02|M5|01\n", File_("0", "Ordem_Servico.txt"));
-            Assert.False(Directory.Exists(Path.Combine(Out, "10")));
+            // No branch on the call: the settings' control user (employee 10) and origin warehouse.
+            Assert.Equal("5|Cliente Dois|Separacao|02|M5|01\n", File_("10", "Ordem_Servico.txt"));
+            Assert.False(Directory.Exists(Path.Combine(Out, "0")));
             AddOn.Exec(db, "UPDATE OSCL SET U_SBZ_DtSep = '2024-02-01' WHERE callID = 5");
             Assert.Contains("status: 3 Arquivos gerados", Run(db, "btnArqTrab"));
             Assert.Equal("2|Cliente Dois|Preventiva|02|M2|01\n5|Cliente Dois|Preventiva|02|M5|01\n", File_("20", "Ordem_Servico.txt"));

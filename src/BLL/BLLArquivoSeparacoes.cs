@@ -42,8 +42,8 @@ namespace IntegracaoSync.BLL
             {
                 OS.Clear();
                 // Folder choice per row: the customer's control user wins when it is above zero;
-                // otherwise, with several branches, the branch's user replaces the company default
-                // even if that lookup returns zero; otherwise the company default stays.
+                // otherwise, with several branches, the branch's user when it is above zero;
+                // otherwise the company default stays.
                 CodTec = new DAL.DALConfiguracaoAutomacao().RetornaUsuarioControleOHEM();
 
                 int controleEmpresaOHEM = new DAL.DALConfiguracaoAutomacao().RetornaUsuarioControleOHEMByCustomer(oRst.Fields.Item("customer").Value.ToString().Trim());
@@ -56,7 +56,8 @@ namespace IntegracaoSync.BLL
                     if (Utils.Funcoes.IsMultiFilial())
                     {
                         int controleFilialOHEM = new DAL.DALConfiguracaoAutomacao().RetornaUsuarioControleOHEMByFilial(oRst.Fields.Item("U_SBZ_BPLId").Value.ToString().Trim());
-                        CodTec = controleFilialOHEM;
+                        if (controleFilialOHEM > 0)
+                            CodTec = controleFilialOHEM;
                     }
                 }
 
@@ -160,7 +161,8 @@ namespace IntegracaoSync.BLL
                     if (Utils.Funcoes.IsMultiFilial())
                     {                        
                         int controleFilialOHEM = new DAL.DALConfiguracaoAutomacao().RetornaUsuarioControleOHEMByFilial(oRst.Fields.Item("U_SBZ_BPLId").Value.ToString().Trim());
-                        CodTec = controleFilialOHEM;                        
+                        if (controleFilialOHEM > 0)
+                            CodTec = controleFilialOHEM;
                     }
                 }
 
@@ -218,7 +220,8 @@ namespace IntegracaoSync.BLL
                     if (Utils.Funcoes.IsMultiFilial())
                     {                        
                         int controleFilialOHEM = new DAL.DALConfiguracaoAutomacao().RetornaUsuarioControleOHEMByFilial(oRst.Fields.Item("U_SBZ_BPLId").Value.ToString().Trim());
-                        CodTec = controleFilialOHEM;                        
+                        if (controleFilialOHEM > 0)
+                            CodTec = controleFilialOHEM;
                     }
                 }
 
