@@ -167,7 +167,7 @@ namespace IntegracaoSync.BLL
             ProgressBar oProgressBar = null;
             try
             {
-                oProgressBar = B1WizardBase.B1Connections.theAppl.StatusBar.CreateProgressBar("Gerando arquivo de configurações básicas", 5, true);
+                oProgressBar = B1WizardBase.B1Connections.theAppl.StatusBar.CreateProgressBar("Gerando arquivo de configurações básicas", 7, true);
                 ///Configurações básicas
                 GerarArquivoSaidaConfiguracoes(oForm);
                 oProgressBar.Value += 1;
