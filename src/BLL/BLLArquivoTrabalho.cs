@@ -195,7 +195,7 @@ namespace IntegracaoSync.BLL
             try
             {
                 // Here the progress bar is created before the item update, so the catch can stop
-                // it. If its creation itself fails, the catch throws again on the null bar.
+                // it. If its creation itself fails, the catch only shows the message.
                 oProgress = B1WizardBase.B1Connections.theAppl.StatusBar.CreateProgressBar("Gerando arquivo de trabalho", 4, true);
                 //Atualiza as ordens de serviços que não possuem itens para nula para que não sejam contabilizadas nos arquivos
                 BLLOs.AtualizaOSItensServico();
@@ -221,7 +221,8 @@ namespace IntegracaoSync.BLL
             }
             catch (Exception E)
             {
-                oProgress.Stop();
+                if (oProgress != null)
+                    oProgress.Stop();
                 B1WizardBase.B1Connections.theAppl.MessageBox(E.Message, 1, "OK", "", "");
 
             }
