@@ -26,9 +26,9 @@ namespace IntegracaoSync
             // Looks up the SBZ_Coletor field on OCLG by joining to its valid-value rows in UFD1.
             // The row count decides below whether the field gets dropped.
             rs.DoQuery("SELECT T0.FieldId FROM CUFD T0 INNER JOIN UFD1 T1 ON T0.FieldID = T1.FieldID AND T0.TableID = T1.TableID WHERE T0.TableId = 'OCLG' AND T0.AliasID = 'SBZ_Coletor'");
-            // A count of zero also enters this branch. Reading Fields then gives an empty value,
-            // and int.Parse throws on it, which stops the constructor.
-            if (rs.RecordCount <= 3)
+            // A count of zero (no field, or no valid values) leaves every field as it is.
+            bool bRecriar = false;
+            if (rs.RecordCount > 0 && rs.RecordCount <= 3)
             {
                 // Only the FieldID of the first row is needed to fetch the field metadata for
                 // removal.
@@ -36,7 +36,7 @@ namespace IntegracaoSync
                 rs = null;
                 SAPbobsCOM.UserFieldsMD oUTD = (SAPbobsCOM.UserFieldsMD)B1WizardBase.B1Connections.diCompany.GetBusinessObject(SAPbobsCOM.BoObjectTypes.oUserFields);
                 if (oUTD.GetByKey("OCLG", int.Parse(vRetorno)) == true)
-                    oUTD.Remove();
+                    bRecriar = oUTD.Remove() == 0;
                 // Pauses after removing the field before any other metadata work begins.
                 System.Threading.Thread.Sleep(5000);
             }
@@ -48,9 +48,9 @@ namespace IntegracaoSync
             //Valida Campos/Tabelas
             rs = (B1WizardBase.B1Connections.diCompany.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset) as SAPbobsCOM.Recordset);
             rs.DoQuery("SELECT TableName FROM OUTB WHERE TableName = 'SPBZ_SETUP'");
-            // The check only looks for the SPBZ_SETUP table. Once it exists, tables, fields and
-            // objects are not created again, even if some of them are missing.
-            if (rs.RecordCount == 0)
+            // The check looks for the SPBZ_SETUP table. Once it exists, tables, fields and objects
+            // are only created again when the field above was removed, so that it is recreated.
+            if (rs.RecordCount == 0 || bRecriar)
             {
                 rs = null;
                 GC.Collect();
