@@ -84,7 +84,10 @@ namespace IntegracaoSync
                     new string[2, 2] { { "Code", "Code" }, { "Name", "Name" } },
                     new string[0] { });
                 }
-                catch { }
+                catch (Exception ex)
+                {
+                    B1WizardBase.B1Connections.theAppl.StatusBar.SetText("Erro criando campos de usuário. Detalhes: " + ex.Message, SAPbouiCOM.BoMessageTime.bmt_Medium, SAPbouiCOM.BoStatusBarMessageType.smt_Error);
+                }
                 finally
                 {
                     oPrg.Stop();
@@ -263,6 +266,9 @@ namespace IntegracaoSync
             }
 
             int iRet = oUserObjectMD.Add();
+            // -2035: the object already exists.
+            if (iRet != 0 && iRet != -2035)
+                B1WizardBase.B1Connections.theAppl.StatusBar.SetText("Erro criando objeto " + sCode + ". Detalhes: " + B1WizardBase.B1Connections.diCompany.GetLastErrorDescription(), SAPbouiCOM.BoMessageTime.bmt_Medium, SAPbouiCOM.BoStatusBarMessageType.smt_Error);
 
             GC.Collect();
         }
