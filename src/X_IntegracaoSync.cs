@@ -28,7 +28,7 @@ namespace IntegracaoSync
             Form oForm = B1Connections.theAppl.Forms.Item(pVal.FormUID);
             Item oItem = oForm.Items.Item("btnCarDesp");
             Button oButton = ((Button)(oItem.Specific));
-            int CallId = int.Parse(oForm.DataSources.DBDataSources.Item("OSCL").GetValue("callID",0).ToString().Trim());
+            int.TryParse(oForm.DataSources.DBDataSources.Item("OSCL").GetValue("callID",0).ToString().Trim(), out int CallId);
             new BLLOrdemServico().AtribuirDespesas(CallId,oForm);
             
         }
@@ -215,11 +215,10 @@ namespace IntegracaoSync
         public virtual bool OnBeforeFormDataAdd(BusinessObjectInfo pVal)
         {
             Form oForm = B1Connections.theAppl.Forms.Item(pVal.FormUID);
-            Form oFormUDF = B1Connections.theAppl.Forms.Item(oForm.UDFFormUID);
 
             Recordset oRec = ((Recordset)(B1Connections.diCompany.GetBusinessObject(BoObjectTypes.BoRecordset)));
             oRec.DoQuery("SELECT U_Hor FROM [dbo].[@horimetro] WHERE U_Emp = '" + oForm.DataSources.DBDataSources.Item("OSCL").GetValue("internalSN", 0).ToString().Replace("'", "''") + "'");
-            ((EditText)(oFormUDF.Items.Item("U_HorCri").Specific)).Value = oRec.Fields.Item("U_Hor").Value.ToString();
+            oForm.DataSources.DBDataSources.Item("OSCL").SetValue("U_HorCri", 0, oRec.Fields.Item("U_Hor").Value.ToString());
             return true;
         }
     }

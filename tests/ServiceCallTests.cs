@@ -52,6 +52,17 @@ INSERT INTO OCLG (ClgCode, parentId, parentType, U_SBZ_Coletor) VALUES (1, 20, 1
         }
 
         [Fact]
+        public void NewServiceCallWarnsOnDespesasAndGetsItsHourMeterWithTheUserFieldsClosed()
+        {
+            var db = Company();
+            var output = AddOn.Run(db, "open 60110", "click btnCarDesp", "form F_1_UDF", "close", "form F_1",
+                "set 16 SN1", "set 22 Nova", "click 1");
+            Assert.Contains("status: Finalize as alterações do formulario", output);
+            Assert.DoesNotContain("error:", output);
+            Assert.Equal(1234L, AddOn.Scalar(db, "SELECT U_HorCri FROM OSCL WHERE subject = 'Nova'"));
+        }
+
+        [Fact]
         public void ServiceCallButtonsRefuseWhileTheFormHasPendingEdits()
         {
             var db = Company();
