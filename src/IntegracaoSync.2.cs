@@ -41,7 +41,8 @@ namespace IntegracaoSync
                     oForm.DataSources.UserDataSources.Item("UIDCnCusto").Value = (oForm.DataSources.UserDataSources.Item("UIDCnCusto").Value.ToString().Trim() + (";" 
                                 + ((oDT.Columns.Item("colCodRg").Cells.Item(i).Value.ToString().Trim()) + "")));
                 }
-                oForm.DataSources.UserDataSources.Item("UIDCnCusto").Value = oForm.DataSources.UserDataSources.Item("UIDCnCusto").Value.ToString().Trim().Remove(0, 1);
+                if (oDT.Rows.Count > 0)
+                    oForm.DataSources.UserDataSources.Item("UIDCnCusto").Value = oForm.DataSources.UserDataSources.Item("UIDCnCusto").Value.ToString().Trim().Remove(0, 1);
             }
         }
     }
