@@ -35,8 +35,7 @@ namespace IntegracaoSync
 			oCFLEvento = ((SAPbouiCOM.IChooseFromListEvent)(pVal));
 			SAPbouiCOM.DataTable oDataTable = null;
 			oDataTable = oCFLEvento.SelectedObjects;
-			// A selection with no rows clears the field instead of keeping the old item, so stale
-			// codes are not left behind.
+			// A list closed with no selection keeps the stored item and the form's mode.
 			if (!(oDataTable == null) && oDataTable.Rows.Count > 0)
 			{
 				// The code is written to row 0 of the record's table source, the only row this
@@ -45,7 +44,7 @@ namespace IntegracaoSync
 			}
 			else
 			{
-				oForm.DataSources.DBDataSources.Item("@SPBZ_KITIDEAL").SetValue("U_Item", 0, "" );
+				return;
 			}
 
 			// Add mode is kept as it is so new kits are inserted; other modes switch to update.

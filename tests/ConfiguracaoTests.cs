@@ -103,19 +103,25 @@ namespace Tests
         }
 
         [Fact]
-        public void FindModeIgnoresAChoiceAndAnEmptyChoiceClearsTheItem()
+        public void FindModeIgnoresAChoiceAndACancelledChoiceKeepsTheItem()
         {
             var db = Company();
+            AddOn.Exec(db, "INSERT INTO \"@SPBZ_KITIDEAL\"(Code, Name, U_TpCham, U_GrpItm, U_Item, U_Qtd) VALUES ('1', '1', '2', '101', 'KIT02', 3)");
+            // A list closed without a pick (an unknown key) leaves the item, and an existing kit in OK mode.
             var output = AddOn.Run(db, "menu mnuConfKits", "menu 1281", "choose txtItem KIT01", "show",
-                "menu 1282", "choose txtItem KIT01", "show", "choose txtItem NOPE", "show");
+                "menu 1282", "choose txtItem KIT01", "show", "choose txtItem NOPE", "show",
+                "menu 1281", "set txtQtd 3", "click 1", "choose txtItem NOPE", "show", "click 1");
             var shows = output.Split(new[] { "form SPBZ_KITIDEAL" }, StringSplitOptions.None);
-            Assert.Equal(4, shows.Length);
+            Assert.Equal(5, shows.Length);
             Assert.Contains("fm_FIND_MODE", shows[1]);
             Assert.Contains("txtItem [edit] = \n", shows[1].Replace("\r", ""));
             Assert.Contains("fm_ADD_MODE", shows[2]);
             Assert.Contains("txtItem [edit] = KIT01", shows[2]);
             Assert.Contains("fm_ADD_MODE", shows[3]);
-            Assert.Contains("txtItem [edit] = \n", shows[3].Replace("\r", ""));
+            Assert.Contains("txtItem [edit] = KIT01", shows[3]);
+            Assert.Contains("fm_OK_MODE", shows[4]);
+            Assert.Contains("txtItem [edit] = KIT02", shows[4]);
+            Assert.Equal("KIT02", AddOn.Scalar(db, "SELECT U_Item FROM \"@SPBZ_KITIDEAL\" WHERE Code = '1'"));
         }
     }
 }
