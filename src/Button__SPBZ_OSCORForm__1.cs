@@ -131,7 +131,8 @@ namespace IntegracaoSync
                 auxRecordset.DoQuery(strSql);
 
                 // Deletion happens before any add, so new codes built from row indexes cannot
-                // clash with old records.
+                // clash with old records; one transaction keeps the old records if an add fails.
+                B1Connections.diCompany.StartTransaction();
                 while (!auxRecordset.EoF)
                 {
                     oGeneralParams.SetProperty("Code", ((auxRecordset.Fields.Item("Code")).Value).ToString().Trim());
@@ -172,9 +173,14 @@ namespace IntegracaoSync
                         }
                     }
                 }
+
+                B1Connections.diCompany.EndTransaction(SAPbobsCOM.BoWfTransOpt.wf_Commit);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                if (B1Connections.diCompany.InTransaction)
+                    B1Connections.diCompany.EndTransaction(SAPbobsCOM.BoWfTransOpt.wf_RollBack);
+                B1Connections.theAppl.MessageBox(ex.Message, 1, "Ok", "", "");
             }
         }
     }
