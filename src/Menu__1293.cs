@@ -30,18 +30,18 @@ namespace IntegracaoSync
         }
 
         /// <summary>
-        /// Removes the table rows for the selected matrix rows, renumbers DTField from 1, and then
-        /// copies the matrix back into the table.
+        /// Copies the matrix into the table, removes the table rows for the selected matrix rows,
+        /// renumbers DTField from 1, and then reloads the matrix from the table.
         /// </summary>
         public static void DelLineDt(Matrix oMtx, string DataTable, SAPbouiCOM.Form oForm, string DTField)
         {
-            for (int i = 1; i <= oMtx.RowCount; i++)
+            oMtx.FlushToDataSource();
+            for (int i = oMtx.RowCount; i >= 1; i--)
             {
                 if (oMtx.IsRowSelected(i))
                 {
-                    // Matrix rows start at 1 and table rows at 0. Removing a row moves the later
-                    // rows up by one while i keeps counting, so the indexes can move apart when
-                    // more than one row is selected.
+                    // Matrix rows start at 1 and table rows at 0. Removing from the last row up
+                    // keeps the rows still to be removed at their places.
                     oForm.DataSources.DataTables.Item(DataTable).Rows.Remove(i - 1);
                 }
             }
@@ -51,7 +51,7 @@ namespace IntegracaoSync
                 int r = i + 1;
                 oForm.DataSources.DataTables.Item(DataTable).SetValue(DTField, i, r.ToString());
             }
-            oMtx.FlushToDataSource();
+            oMtx.LoadFromDataSourceEx(true);
         }
     }
 }

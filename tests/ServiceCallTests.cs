@@ -125,5 +125,17 @@ INSERT INTO OCLG (ClgCode, parentId, parentType, U_SBZ_Coletor) VALUES (1, 20, 1
             Assert.DoesNotContain("error:", output);
             Assert.Equal("110_0,110,7893,P2,Oleo,3,2", StoredItems(db));
         }
+
+        [Fact]
+        public void TheDeleteRowMenuNumbersTheRemainingRowsAgain()
+        {
+            var db = Company();
+            var output = AddOn.Run(db, "open 60110 10", "click btnCadIten", "menu 1292", "choose mtxItem colItemCod 2 P2",
+                "set mtxItem colQuantit 2 3", "menu 1292", "choose mtxItem colItemCod 3 P1", "set mtxItem colQuantit 3 1",
+                "click mtxItem # 1", "click mtxItem # 3", "menu 1293", "show", "click 1");
+            Assert.Contains("1 rows", output);
+            Assert.Contains("1: colIndex=1 | colBarCode=7893 | colItemCod=P2 | colItemDes=Oleo | colQuantit=3", output);
+            Assert.Equal("110_0,110,7893,P2,Oleo,3,2", StoredItems(db));
+        }
     }
 }
