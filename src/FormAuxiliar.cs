@@ -50,6 +50,7 @@ namespace IntegracaoSync
                 // callers read SFile from the object they invoked.
                 sFile = oFormAuxiliar.opnDialog.FileName;
             }
+            oFormAuxiliar.Dispose();
 
             // This call ends the calling thread, so the method must run on its own thread and the
             // caller reads SFile after that thread finishes.
@@ -71,6 +72,7 @@ namespace IntegracaoSync
             {
                 sFile = oFormAuxiliar.fldDialog.SelectedPath;
             }
+            oFormAuxiliar.Dispose();
             System.Threading.Thread.CurrentThread.Abort();
         }
         #endregion
