@@ -90,6 +90,7 @@ namespace IntegracaoSync
                     {
                         //Se der Erro continua o procedimento e pula o item da vez.
                     }
+                    img.Dispose();
                
                     oRec.MoveNext();
                 }
