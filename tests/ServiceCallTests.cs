@@ -63,6 +63,16 @@ INSERT INTO OCLG (ClgCode, parentId, parentType, U_SBZ_Coletor) VALUES (1, 20, 1
         }
 
         [Fact]
+        public void DespesasAppendsTheDeliveriesAfterTheCallsExistingExpenses()
+        {
+            var db = Company();
+            AddOn.Exec(db, "INSERT INTO SCL3 (SrcvCallID, Line, DocType, DocEntry, DocNumber) VALUES (10, 0, 15, 6, 506)");
+            Assert.Contains("status: Despesas atribuídas", AddOn.Run(db, "open 60110 10", "click btnCarDesp"));
+            Assert.Equal("6,506;5,505", string.Join(";", AddOn.Query(db, "SELECT DocEntry, DocNumber FROM SCL3 ORDER BY Line")
+                .Rows.Cast<System.Data.DataRow>().Select(r => string.Join(",", r.ItemArray))));
+        }
+
+        [Fact]
         public void ServiceCallButtonsRefuseWhileTheFormHasPendingEdits()
         {
             var db = Company();

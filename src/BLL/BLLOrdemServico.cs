@@ -538,7 +538,11 @@ namespace IntegracaoSync.BLL
             if (_ServiceCalls.GetByKey(ServiceCallId))
             {
                 // Each delivery from RetornaEntregas is added as an expense line; the order is
-                // updated even when none are found or the call is not found.
+                // updated even when none are found or the call is not found. A last line that
+                // already holds a document is kept and a new line is appended after it.
+                _ServiceCalls.Expenses.SetCurrentLine(_ServiceCalls.Expenses.Count - 1);
+                if (_ServiceCalls.Expenses.DocEntry != 0)
+                    _ServiceCalls.Expenses.Add();
                 while (!recordSetR.EoF)
                 {
                     _ServiceCalls.Expenses.DocEntry = int.Parse(recordSetR.Fields.Item("DocEntry").Value.ToString().Trim());
