@@ -310,7 +310,8 @@ namespace IntegracaoSync.DAL
 
             if (oRec.RecordCount > 0)
             {
-                if (string.IsNullOrEmpty(oRec.Fields.Item("insId").Value.ToString().Trim()))
+                // A call without a card reads its empty insId as 0.
+                if (string.IsNullOrEmpty(oRec.Fields.Item("insId").Value.ToString().Trim()) || oRec.Fields.Item("insId").Value.ToString().Trim() == "0")
                     throw new Exception("Cartão de equipamento não encontrado");
 
                 return int.Parse(oRec.Fields.Item("insId").Value.ToString().Trim());
