@@ -265,9 +265,9 @@ namespace IntegracaoSync.BLL
                         // Single quotes in the serial number are doubled so the value stays inside
                         // the SQL string literal; a null serial number becomes an empty string.
                         recordSetH.DoQuery("SELECT U_Hor FROM [dbo].[@horimetro] WHERE U_Emp = '" + (OS.InternalSerialNum ?? "").Replace("'", "''") + "'");
-                        // When no hour-meter row matches, the recordset is empty and the value
-                        // read here is whatever the empty recordset returns.
-                        OS.UserFields.Fields.Item("U_hor_rev").Value = recordSetH.Fields.Item("U_Hor").Value.ToString();
+                        // When no hour-meter row matches, the order keeps its stored reading.
+                        if (!recordSetH.EoF)
+                            OS.UserFields.Fields.Item("U_hor_rev").Value = recordSetH.Fields.Item("U_Hor").Value.ToString();
 
                     }
 
