@@ -65,9 +65,9 @@ namespace IntegracaoSync.BLL
                 {
                     int filialId = dalCartaoDeliq.RetornaFilialByCall(oServiceCalls.ServiceCallID);
                     string deposito = dalDepositos.RetornaDepositoFilial(filialId.ToString());
-                    // This replaces the configured warehouse even when the lookup returns blank,
-                    // so the earlier check on U_DepOri does not guarantee a source here.
-                    DeOri = deposito;
+                    // A blank lookup keeps the configured warehouse checked above.
+                    if (!string.IsNullOrWhiteSpace(deposito))
+                        DeOri = deposito;
                 }
 
             }
