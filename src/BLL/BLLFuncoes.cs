@@ -15,9 +15,9 @@ namespace IntegracaoSync.BLL
   class BLLFuncoes
     {
         /// <summary>
-        /// Parses with a comma as the decimal separator after turning every dot into a comma, so
-        /// "2.5" gives 2.5. Because of the replacement, "1.234,5" becomes "1,234,5" and fails to
-        /// parse.
+        /// Parses with a comma as the decimal separator after turning every dot into a comma when
+        /// the text has no comma, so "2.5" gives 2.5; with a comma the dots are thousands
+        /// separators, so "1.234,5" gives 1234.5.
         /// </summary>
         public static double TropicalizaNumero(String Num)
         {
@@ -25,7 +25,8 @@ namespace IntegracaoSync.BLL
             ci.NumberFormat.NumberDecimalSeparator = ",";
             ci.NumberFormat.NumberGroupSeparator = ".";
 
-            Num = Num.Replace(".", ",");
+            if (!Num.Contains(","))
+                Num = Num.Replace(".", ",");
 
             return double.Parse(Num, ci);
         }
