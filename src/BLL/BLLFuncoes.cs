@@ -37,9 +37,9 @@ namespace IntegracaoSync.BLL
 
             string strDiretorio = Path.GetDirectoryName(SourceFile);
 
-            // The folder name is ddMMyyyy plus unpadded hour, minute and second, e.g. 5 March 2024
-            // at 09:07:03 gives "0503202497 3" without the space, i.e. "05032024973".
-            strPath = string.Format("{0}{1}{2}{3}", DateTime.Today.Date.ToString("ddMMyyyy").ToString().Trim(),DateTime.Now.Hour.ToString(), DateTime.Now.Minute.ToString(), DateTime.Now.Second.ToString());
+            // The folder name is ddMMyyyy plus two-digit hour, minute and second, e.g. 5 March 2024
+            // at 09:07:03 gives "05032024090703".
+            strPath = string.Format("{0}{1}{2}{3}", DateTime.Today.Date.ToString("ddMMyyyy").ToString().Trim(),DateTime.Now.ToString("HH"), DateTime.Now.ToString("mm"), DateTime.Now.ToString("ss"));
             strPath = Path.Combine(strDiretorio, strPath);
 
             // Verificar se o diretório existe
