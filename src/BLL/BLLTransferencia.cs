@@ -102,8 +102,8 @@ namespace IntegracaoSync.BLL
             //Preenche o campo data de separação da transferência
             oServiceCalls.UserFields.Fields.Item("U_SBZ_DtSep").Value = DateTime.Today.ToShortDateString();
 
-            // The order is updated only after the transfer exists, so if this update fails, the
-            // transfer is already posted and the separation date stays unset.
+            // The order is updated only after the transfer exists; the caller holds both in one
+            // transaction, so if this update fails, its rollback takes the transfer back too.
             RetCode = oServiceCalls.Update();
             if (RetCode != 0)
             {
