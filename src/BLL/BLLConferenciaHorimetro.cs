@@ -114,10 +114,8 @@ namespace IntegracaoSync.BLL
                 DAL.DALConfiguracaoAutomacao DALConfiguracaoAutomacao = new DAL.DALConfiguracaoAutomacao();
                 string strPath = DALConfiguracaoAutomacao.RetornaDiretorioRetorno();
                 StringBuilder arquivoSalvar = new StringBuilder();
-                string[] arquivoConfere = System.IO.File.ReadAllLines(strPath + "\\HORIMETRO.txt");
-                // Opening the writer truncates HORIMETRO.txt, so the file must be read into
-                // arquivoConfere first. Every line to keep is rewritten from that copy.
-                StreamWriter writer = new StreamWriter(strPath + "\\HORIMETRO.txt");
+                // Read as Windows-1252, as LerArquivoHorimetro reads it.
+                string[] arquivoConfere = System.IO.File.ReadAllLines(strPath + "\\HORIMETRO.txt", Encoding.GetEncoding(1252));
                 string linhaGe = "";
                 List<string> maqHora = new List<string>();
                 List<int> Linha = new List<int>();
@@ -139,6 +137,8 @@ namespace IntegracaoSync.BLL
                 foreach (string line in arquivoConfere)
                 {
                     string[] mac = line.Split('|');
+                    // A blank or short line gets empty fields, so it matches no row and is kept.
+                    Array.Resize(ref mac, Math.Max(mac.Length, 4));
                     // contador -1 means the line matches no confirmed row. In that case the line
                     // is always kept.
                     contador = -1;
@@ -197,8 +197,6 @@ namespace IntegracaoSync.BLL
                 }                
 
                 string novo = arquivoSalvar.ToString();
-                writer.Write(novo);
-                writer.Close();
                 aux = true;
                 // The file is archived only if every grid row whose machine exists in the table
                 // now carries the row's date. This check covers unconfirmed rows too, so one
@@ -230,6 +228,11 @@ namespace IntegracaoSync.BLL
                     }
 
                 }
+                // Opening the writer truncates HORIMETRO.txt, so it is opened only after every check
+                // above, and every line to keep is rewritten from arquivoConfere, in Windows-1252.
+                StreamWriter writer = new StreamWriter(strPath + "\\HORIMETRO.txt", false, Encoding.GetEncoding(1252));
+                writer.Write(novo);
+                writer.Close();
                 oProgressBar.Stop();
 
                 if (aux == true)
