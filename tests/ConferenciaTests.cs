@@ -81,6 +81,29 @@ INSERT INTO ""@HORIMETRO""(Code,Name,U_Emp,U_Hor,U_Horim,U_Data) VALUES('1','1',
             Assert.Contains("colMaq=SN9 | colHrAnt=0 | colHrApon=0", Line(output, "3:"));
         }
 
+        [Fact]
+        public void ShortLinesStayAndAFailedBatchOrAnEmptyGridLeavesTheFileAsItWas()
+        {
+            var db = Company(out var ret);
+            var file = Path.Combine(ret, "HORIMETRO.txt");
+            File.WriteAllText(file, "SN1|600|20260115|10:00\r\nSN2|700\r\n");
+            var output = Run(db, "menu mnuConfHor", "click btnCar", "click mtxHor colAtu 1", "click btnProc", "quit");
+            Assert.Contains("status: Arquivo processado", output);
+            Assert.Equal("600 150 2026-01-15", Hor(db, "SN1"));
+            Assert.Equal(new[] { "SN2|700" }, File.ReadAllLines(file));
+
+            // an unknown machine in the grid refuses the batch after the file was matched: the file stays whole
+            File.WriteAllText(file, "SN3|300|20260120|08:00\r\nSN9|10|20260117|08:00\r\n");
+            output = Run(db, "menu mnuConfHor", "click btnCar", "click mtxHor colAtu 1", "click btnProc", "quit");
+            Assert.Contains("message: Item SN9 não encontrado", output);
+            Assert.Equal("0 250 2026-01-10", Hor(db, "SN3"));
+            Assert.Equal(2, File.ReadAllLines(file).Length);
+
+            output = Run(db, "menu mnuConfHor", "click btnProc", "quit");
+            Assert.Contains("status: Arquivo processado", output);
+            Assert.Equal(2, File.ReadAllLines(file).Length);
+        }
+
         // Calls 10 (SEPA activity, to be separated), 11 (separated, SEPA activity) and 12 (separated) of
         // machine SN1 and technician 1, whose warehouse is 02 and whose mechanic is Beto.
         const string Calls = @"INSERT INTO OSCL(callID,DocNum,customer,itemCode,internalSN,insID,technician,U_SBZ_DtSep) VALUES

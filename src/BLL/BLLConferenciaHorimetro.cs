@@ -234,12 +234,13 @@ namespace IntegracaoSync.BLL
                 writer.Write(novo);
                 writer.Close();
                 oProgressBar.Stop();
+                oProgressBar = null;
 
                 if (aux == true)
                 {
                     B1Connections.theAppl.StatusBar.SetText("Movendo arquivos", SAPbouiCOM.BoMessageTime.bmt_Medium, SAPbouiCOM.BoStatusBarMessageType.smt_Warning);
-                    // Archiving also requires the first grid row to have a machine code.
-                    if (dtConf.Columns.Item("colMaq").Cells.Item(0).Value.ToString().Trim() != "")
+                    // Archiving also requires a first grid row with a machine code.
+                    if (dtConf.Rows.Count > 0 && dtConf.Columns.Item("colMaq").Cells.Item(0).Value.ToString().Trim() != "")
                     {
                         string dir = new DAL.DALConfiguracaoAutomacao().RetornaDiretorioRetorno();                        
                         // The folder name is ddMMyyyy followed by hour, minute and second without
@@ -271,9 +272,12 @@ namespace IntegracaoSync.BLL
                 {
                     B1Connections.diCompany.EndTransaction(SAPbobsCOM.BoWfTransOpt.wf_RollBack);
                 }
-                // oProgressBar is created inside the try, so it is still null if the failure
-                // happens before CreateProgressBar.
-                oProgressBar.Stop();
+                // oProgressBar is still null if the failure happens before CreateProgressBar, and
+                // null again once it was stopped.
+                if (oProgressBar != null)
+                {
+                    oProgressBar.Stop();
+                }
                 B1Connections.theAppl.MessageBox(erro.Message, 1, "OK", "", "");
             }
         }
