@@ -243,9 +243,9 @@ namespace IntegracaoSync.BLL
                     if (dtConf.Rows.Count > 0 && dtConf.Columns.Item("colMaq").Cells.Item(0).Value.ToString().Trim() != "")
                     {
                         string dir = new DAL.DALConfiguracaoAutomacao().RetornaDiretorioRetorno();                        
-                        // The folder name is ddMMyyyy followed by hour, minute and second without
-                        // zero padding. For example 9:05:07 gives "...957".
-                        string strPathD = Path.Combine(dir, DateTime.Today.Date.ToString("ddMMyyyy").ToString().Trim() + DateTime.Now.Hour.ToString() + DateTime.Now.Minute.ToString() + DateTime.Now.Second.ToString());
+                        // The folder name is ddMMyyyy followed by HHmmss. For example 9:05:07 gives
+                        // "...090507".
+                        string strPathD = Path.Combine(dir, DateTime.Today.Date.ToString("ddMMyyyy").ToString().Trim() + DateTime.Now.ToString("HHmmss"));
                         if (!Directory.Exists(strPathD))
                         {
                             Directory.CreateDirectory(strPathD);

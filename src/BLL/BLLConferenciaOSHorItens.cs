@@ -216,10 +216,9 @@ namespace IntegracaoSync.BLL
                      string DirDestino;
                      DirDestino = new DALConfiguracaoAutomacao().RetornaDiretorioRetorno();
 
-                     // The folder name is the date as ddMMyyyy followed by hour, minute and second
-                     // without padding. At 9:05:07 the suffix is "957", so different times can
-                     // produce the same name. Rows handled in the same second share a folder.
-                     string valorDirDestino = Path.Combine(DirDestino, DateTime.Today.Date.ToString("ddMMyyyy").ToString().Trim() + DateTime.Now.Hour.ToString() + DateTime.Now.Minute.ToString() + DateTime.Now.Second.ToString());
+                     // The folder name is the date as ddMMyyyy followed by HHmmss. At 9:05:07 the
+                     // suffix is "090507". Rows handled in the same second share a folder.
+                     string valorDirDestino = Path.Combine(DirDestino, DateTime.Today.Date.ToString("ddMMyyyy").ToString().Trim() + DateTime.Now.ToString("HHmmss"));
 
                      //cria a pasta
                      if (!Directory.Exists(valorDirDestino)) { Directory.CreateDirectory(valorDirDestino); }
