@@ -20,15 +20,16 @@ namespace IntegracaoSync.BLL
 
         /// <summary>
         /// Runs every row flagged "Y" in DtOs, one transaction per order. When an order throws,
-        /// only its own open transaction is rolled back. Orders already committed in this run stay
-        /// committed, and no file is archived, because archiving only starts after the whole loop
-        /// ends.
+        /// its message is shown, only its own open transaction is rolled back, and the next orders
+        /// still run. After the loop the orders that went through are archived; the grids are
+        /// cleared only when no order was refused.
         /// </summary>
         public void Processar(Form oForm)
         {
             int I = 0;
             int v_CodOsB = 0;
             string Documento = "";
+            List<int> Recusadas = new List<int>();
             
             DataTable OsTable = oForm.DataSources.DataTables.Item("DtOs");
             DataTable ItensOsTable = oForm.DataSources.DataTables.Item("DtItemOs");
@@ -66,138 +67,151 @@ namespace IntegracaoSync.BLL
                {
                   ProgressBar.Value += 1;
                   string OS = OsTable.Columns.Item("colOrd").Cells.Item(i).Value.ToString();
-                  I = LocalizaOS(OsTable.Columns.Item("colOrd").Cells.Item(i).Value.ToString());
 
                   if (OsTable.Columns.Item("colAtu").Cells.Item(i).Value.ToString().Trim() == "Y")
                   {
-                     // Selecting the row makes PreencherItens/PreencherHorimetro load this order's
-                     // items and readings into DtItemOs/DtHorOs before the documents are
-                     // generated.
-                     Matriz.SelectRow(i + 1, true, false);
-                     PreencherItens(oForm);
-                     PreencherHorimetro(oForm);
-
-                      OrdemServico.GetByKey(I);
-                      bool PossuiItensServico = VerificaSePossuiItensServico(I);
-
-                     string sit = OsTable.Columns.Item("colSit").Cells.Item(i).Value.ToString().Trim().ToUpper();
-                     switch (sit)
+                     try
                      {
-                        // Separation rules: the SEPA activity must exist, and no activity of this
-                        // call may already carry a separation date. The first query gives the more
-                        // specific message when both conditions hold.
-                        case "SEPARADA":
-                           QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.parentId = '" + I.ToString() + "' AND T0.parentType = '191' AND T0.U_SBZ_Coletor = 'SEPA' AND T1.U_SBZ_DtSep IS NOT NULL");
-                           if (!QueryOs.EoF)
-                           {
-                              throw new Exception("Já foi gerada separação para a OS " + I.ToString());
-                           }
+                        // Only flagged rows are looked up, so an unflagged row with no order code
+                        // (a blank line of the file) stops nothing.
+                        I = LocalizaOS(OsTable.Columns.Item("colOrd").Cells.Item(i).Value.ToString());
+                        // Selecting the row makes PreencherItens/PreencherHorimetro load this order's
+                        // items and readings into DtItemOs/DtHorOs before the documents are
+                        // generated.
+                        Matriz.SelectRow(i + 1, true, false);
+                        PreencherItens(oForm);
+                        PreencherHorimetro(oForm);
 
-                           QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.parentId = '" + I.ToString() + "' AND T0.parentType = '191' AND T0.U_SBZ_Coletor = 'SEPA'");
-                           if (QueryOs.EoF)
-                           {
-                              throw new Exception("O arquivo de separação para a OS " + I.ToString() + " não foi gerado");
-                           }
+                         OrdemServico.GetByKey(I);
+                         bool PossuiItensServico = VerificaSePossuiItensServico(I);
 
-                           QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.parentId = '" + I.ToString() + "' AND T0.parentType = '191' AND T1.U_SBZ_DtSep IS NOT NULL");
-                           if (!QueryOs.EoF)
-                           {
-                              throw new Exception("Já foi gerada separação para a OS " + I.ToString());
-                           }
+                        string sit = OsTable.Columns.Item("colSit").Cells.Item(i).Value.ToString().Trim().ToUpper();
+                        switch (sit)
+                        {
+                           // Separation rules: the SEPA activity must exist, and no activity of this
+                           // call may already carry a separation date. The first query gives the more
+                           // specific message when both conditions hold.
+                           case "SEPARADA":
+                              QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.parentId = '" + I.ToString() + "' AND T0.parentType = '191' AND T0.U_SBZ_Coletor = 'SEPA' AND T1.U_SBZ_DtSep IS NOT NULL");
+                              if (!QueryOs.EoF)
+                              {
+                                 throw new Exception("Já foi gerada separação para a OS " + I.ToString());
+                              }
 
-                           // The transfer and the order update commit or roll back together.
-                           B1Connections.diCompany.StartTransaction();
-                            // Orders whose call is marked as having service items get no transfer.
-                            // Documento then keeps whatever value it held before.
-                            if (!PossuiItensServico)
-                                Documento = BLLTransf.GerarTransferencia(OsTable, i, I, oForm);
-                            BLLOs.AtualizaOS(I, DAL.DALOrdemServico.tp_Os.Transferencia, BoObjectTypes.oStockTransfer, Documento, OsTable, i, "", "", false);
+                              QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.parentId = '" + I.ToString() + "' AND T0.parentType = '191' AND T0.U_SBZ_Coletor = 'SEPA'");
+                              if (QueryOs.EoF)
+                              {
+                                 throw new Exception("O arquivo de separação para a OS " + I.ToString() + " não foi gerado");
+                              }
 
-                           if (B1Connections.diCompany.InTransaction) { B1Connections.diCompany.EndTransaction(BoWfTransOpt.wf_Commit); }
-                           break;
-                        // Completion needs an earlier SEPA activity, no REME activity yet, and a
-                        // separation date filled in.
-                        case "CONCLUIDO":
-                           QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.parentId = '" + I.ToString() + "' AND T0.parentType = '191' AND T0.U_SBZ_Coletor = 'SEPA'");
-                           if (QueryOs.EoF)
-                           {
-                              throw new Exception("O arquivo de separação para a OS " + I.ToString() + " não foi gerado");
-                           }
+                              QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.parentId = '" + I.ToString() + "' AND T0.parentType = '191' AND T1.U_SBZ_DtSep IS NOT NULL");
+                              if (!QueryOs.EoF)
+                              {
+                                 throw new Exception("Já foi gerada separação para a OS " + I.ToString());
+                              }
 
-                           QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.parentId = '" + I.ToString() + "' AND T0.parentType = '191' AND T0.U_SBZ_Coletor = 'REME'");
-                           if (!QueryOs.EoF)
-                           {
-                              throw new Exception("OS " + I.ToString() + " já foi concluída");
-                           }
-                           QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.parentId = '" + I.ToString() + "' AND T0.parentType = '191' AND (T1.U_SBZ_DtSep IS NULL OR T1.U_SBZ_DtSep = '')");
-                           if (!QueryOs.EoF)
-                           {
-                              throw new Exception("A data de separação da OS " + I.ToString() + " esta em branco");
-                           }
+                              // The transfer and the order update commit or roll back together.
+                              B1Connections.diCompany.StartTransaction();
+                               // Orders whose call is marked as having service items get no transfer.
+                               // Documento then keeps whatever value it held before.
+                               if (!PossuiItensServico)
+                                   Documento = BLLTransf.GerarTransferencia(OsTable, i, I, oForm);
+                               BLLOs.AtualizaOS(I, DAL.DALOrdemServico.tp_Os.Transferencia, BoObjectTypes.oStockTransfer, Documento, OsTable, i, "", "", false);
 
-                           B1Connections.diCompany.StartTransaction();
-                            // The delivery date comes from the first reading row, so this relies
-                            // on DtHorOs holding at least one row.
-                            if (!PossuiItensServico)
-                                Documento = BLLEntrega.GerarEntrega(OsTable, i, I, oForm, BLLEntrega.tp_Doc.Esboco, DateTime.Parse(HorOsTable.Columns.Item("colDtCol").Cells.Item(0).Value.ToString().Trim()));
-                           // Readings are written inside the same transaction as the delivery and
-                           // the order update.
-                           BLLHorimetro.AtualizarHorimetro(HorOsTable);
-                           BLLOs.AtualizaOS(I, DAL.DALOrdemServico.tp_Os.Remessa, BoObjectTypes.oDeliveryNotes, Documento, OsTable, i, "", OsTable.Columns.Item("colTec").Cells.Item(i).Value.ToString().Trim(), true);
+                              if (B1Connections.diCompany.InTransaction) { B1Connections.diCompany.EndTransaction(BoWfTransOpt.wf_Commit); }
+                              break;
+                           // Completion needs an earlier SEPA activity, no REME activity yet, and a
+                           // separation date filled in.
+                           case "CONCLUIDO":
+                              QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.parentId = '" + I.ToString() + "' AND T0.parentType = '191' AND T0.U_SBZ_Coletor = 'SEPA'");
+                              if (QueryOs.EoF)
+                              {
+                                 throw new Exception("O arquivo de separação para a OS " + I.ToString() + " não foi gerado");
+                              }
 
-                           if (B1Connections.diCompany.InTransaction) { B1Connections.diCompany.EndTransaction(BoWfTransOpt.wf_Commit); }
-                           break;
-                        case "PREVENTIVA VISUAL":
-                        case "TROCA DE PNEU":
-                        case "CORRETIVA":
-                           // These situations create a new corrective call instead of updating
-                           // call I.
-                           OS = OsTable.Columns.Item("colOrd").Cells.Item(i).Value.ToString();
-                           string CodNoSysOrigem = "";
-                           // A code of 10 or more characters is the collector's own number and is
-                           // passed on as the origin code. Shorter codes are internal call
-                           // numbers.
-                           if (OS.Trim().Length >= 10)
-                           {
-                              CodNoSysOrigem = OS;
-                           }
-                           else
-                           {
-                              CodNoSysOrigem = "";
-                           }
+                              QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.parentId = '" + I.ToString() + "' AND T0.parentType = '191' AND T0.U_SBZ_Coletor = 'REME'");
+                              if (!QueryOs.EoF)
+                              {
+                                 throw new Exception("OS " + I.ToString() + " já foi concluída");
+                              }
+                              QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.parentId = '" + I.ToString() + "' AND T0.parentType = '191' AND (T1.U_SBZ_DtSep IS NULL OR T1.U_SBZ_DtSep = '')");
+                              if (!QueryOs.EoF)
+                              {
+                                 throw new Exception("A data de separação da OS " + I.ToString() + " esta em branco");
+                              }
 
-                           // Duplicate checks here match on the activity Details text, not on call
-                           // I. Quotes are doubled to keep the literal intact.
-                           QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.Details = '" + OS.Trim().Replace("'", "''") + "' AND T0.parentType = '191' AND T0.U_SBZ_Coletor = 'CORR'");
-                           if (!QueryOs.EoF)
-                           {
-                              throw new Exception("Já foi gerada correção para a OS " + I.ToString());
-                           }
-                           QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.Details = '" + OS.Trim().Replace("'", "''") + "' AND T0.parentType = '191' AND (T1.U_SBZ_DtSep IS NULL OR T1.U_SBZ_DtSep = '')");
-                           if (!QueryOs.EoF)
-                           {
-                              throw new Exception("A data de separação da OS " + OS.Trim() + " esta em branco");
-                           }
-                           B1Connections.diCompany.StartTransaction();
+                              B1Connections.diCompany.StartTransaction();
+                               // The delivery date comes from the first reading row, so this relies
+                               // on DtHorOs holding at least one row.
+                               if (!PossuiItensServico)
+                                   Documento = BLLEntrega.GerarEntrega(OsTable, i, I, oForm, BLLEntrega.tp_Doc.Esboco, DateTime.Parse(HorOsTable.Columns.Item("colDtCol").Cells.Item(0).Value.ToString().Trim()));
+                              // Readings are written inside the same transaction as the delivery and
+                              // the order update.
+                              BLLHorimetro.AtualizarHorimetro(HorOsTable);
+                              BLLOs.AtualizaOS(I, DAL.DALOrdemServico.tp_Os.Remessa, BoObjectTypes.oDeliveryNotes, Documento, OsTable, i, "", OsTable.Columns.Item("colTec").Cells.Item(i).Value.ToString().Trim(), true);
 
-                           // The new call's key is parsed as an int. A non-numeric return throws
-                           // and rolls this order back.
-                           v_CodOsB = int.Parse(BLLOs.GerarOrdemServico(i, oForm, sit, OsTable.Columns.Item("colTec").Cells.Item(i).Value.ToString().Trim(), CodNoSysOrigem));
-                           // Links the new call to the original call I.
-                           BLLOs.AtualizaOS(v_CodOsB, DAL.DALOrdemServico.tp_Os.Corretiva, OsTable, i, I.ToString());
+                              if (B1Connections.diCompany.InTransaction) { B1Connections.diCompany.EndTransaction(BoWfTransOpt.wf_Commit); }
+                              break;
+                           case "PREVENTIVA VISUAL":
+                           case "TROCA DE PNEU":
+                           case "CORRETIVA":
+                              // These situations create a new corrective call instead of updating
+                              // call I.
+                              OS = OsTable.Columns.Item("colOrd").Cells.Item(i).Value.ToString();
+                              string CodNoSysOrigem = "";
+                              // A code of 10 or more characters is the collector's own number and is
+                              // passed on as the origin code. Shorter codes are internal call
+                              // numbers.
+                              if (OS.Trim().Length >= 10)
+                              {
+                                 CodNoSysOrigem = OS;
+                              }
+                              else
+                              {
+                                 CodNoSysOrigem = "";
+                              }
 
-                            if (!PossuiItensServico)
-                                Documento = BLLEntrega.GerarEntrega(OsTable, i, v_CodOsB, oForm, BLLEntrega.tp_Doc.Esboco, DateTime.Parse(HorOsTable.Columns.Item("colDtCol").Cells.Item(0).Value.ToString().Trim()));
+                              // Duplicate checks here match on the activity Details text, not on call
+                              // I. Quotes are doubled to keep the literal intact.
+                              QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.Details = '" + OS.Trim().Replace("'", "''") + "' AND T0.parentType = '191' AND T0.U_SBZ_Coletor = 'CORR'");
+                              if (!QueryOs.EoF)
+                              {
+                                 throw new Exception("Já foi gerada correção para a OS " + I.ToString());
+                              }
+                              QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.Details = '" + OS.Trim().Replace("'", "''") + "' AND T0.parentType = '191' AND (T1.U_SBZ_DtSep IS NULL OR T1.U_SBZ_DtSep = '')");
+                              if (!QueryOs.EoF)
+                              {
+                                 throw new Exception("A data de separação da OS " + OS.Trim() + " esta em branco");
+                              }
+                              B1Connections.diCompany.StartTransaction();
 
-                           // The second update on the new call runs after the delivery draft
-                           // exists.
-                           BLLOs.AtualizaOS(v_CodOsB, DAL.DALOrdemServico.tp_Os.Esboco_Alerta, OsTable, i, "");
-                           BLLHorimetro.AtualizarHorimetro(HorOsTable);
+                              // The new call's key is parsed as an int. A non-numeric return throws
+                              // and rolls this order back.
+                              v_CodOsB = int.Parse(BLLOs.GerarOrdemServico(i, oForm, sit, OsTable.Columns.Item("colTec").Cells.Item(i).Value.ToString().Trim(), CodNoSysOrigem));
+                              // Links the new call to the original call I.
+                              BLLOs.AtualizaOS(v_CodOsB, DAL.DALOrdemServico.tp_Os.Corretiva, OsTable, i, I.ToString());
 
-                           if (B1Connections.diCompany.InTransaction) { B1Connections.diCompany.EndTransaction(BoWfTransOpt.wf_Commit); }
-                           break;
-                        default:
-                           break;
+                               if (!PossuiItensServico)
+                                   Documento = BLLEntrega.GerarEntrega(OsTable, i, v_CodOsB, oForm, BLLEntrega.tp_Doc.Esboco, DateTime.Parse(HorOsTable.Columns.Item("colDtCol").Cells.Item(0).Value.ToString().Trim()));
+
+                              // The second update on the new call runs after the delivery draft
+                              // exists.
+                              BLLOs.AtualizaOS(v_CodOsB, DAL.DALOrdemServico.tp_Os.Esboco_Alerta, OsTable, i, "");
+                              BLLHorimetro.AtualizarHorimetro(HorOsTable);
+
+                              if (B1Connections.diCompany.InTransaction) { B1Connections.diCompany.EndTransaction(BoWfTransOpt.wf_Commit); }
+                              break;
+                           default:
+                              break;
+                        }
+                     }
+                     catch (Exception Ex)
+                     {
+                        // A refused order is shown and rolled back, is not archived, and the
+                        // next orders still run.
+                        B1Connections.theAppl.MessageBox(Ex.Message);
+                        if (B1Connections.diCompany.InTransaction) { B1Connections.diCompany.EndTransaction(BoWfTransOpt.wf_RollBack); }
+                        Recusadas.Add(i);
                      }
                   }
                }
@@ -207,11 +221,11 @@ namespace IntegracaoSync.BLL
                B1Connections.theAppl.StatusBar.SetText("Movendo arquivos", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_Warning);
 
 
-               // Archiving runs only after every order has committed. Each flagged row gets its
-               // own folder.
+               // Archiving runs only after the loop, for the flagged rows that were not refused.
+               // Each flagged row gets its own folder.
                for (int i = 0; i < OsTable.Rows.Count; i++)
                {
-                  if (OsTable.Columns.Item("colAtu").Cells.Item(i).Value.ToString().Trim() == "Y")
+                  if (OsTable.Columns.Item("colAtu").Cells.Item(i).Value.ToString().Trim() == "Y" && !Recusadas.Contains(i))
                   {
                      string DirDestino;
                      DirDestino = new DALConfiguracaoAutomacao().RetornaDiretorioRetorno();
@@ -273,13 +287,17 @@ namespace IntegracaoSync.BLL
                // Commits any transaction still open.
                if (B1Connections.diCompany.InTransaction) { B1Connections.diCompany.EndTransaction(BoWfTransOpt.wf_Commit); }
 
-               LimparMatrix(oForm);
+               // After a refusal the grids stay as they are, so the user can change the flags.
+               if (Recusadas.Count == 0)
+               {
+                  LimparMatrix(oForm);
+               }
                B1Connections.theAppl.StatusBar.SetText("Processo finalizado", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_Success);
             }
             catch (Exception Ex)
             {
                B1Connections.theAppl.MessageBox(Ex.Message);
-               // Rolls back only the order being processed when the error happened.
+               // Rolls back any transaction still open when the error happened.
                if (B1Connections.diCompany.InTransaction) { B1Connections.diCompany.EndTransaction(BoWfTransOpt.wf_RollBack); }
                if (ProgressBar != null)
                {
