@@ -84,6 +84,7 @@ namespace IntegracaoSync.BLL
 
                          OrdemServico.GetByKey(I);
                          bool PossuiItensServico = VerificaSePossuiItensServico(I);
+                         Documento = "";
 
                         string sit = OsTable.Columns.Item("colSit").Cells.Item(i).Value.ToString().Trim().ToUpper();
                         switch (sit)
@@ -112,8 +113,8 @@ namespace IntegracaoSync.BLL
 
                               // The transfer and the order update commit or roll back together.
                               B1Connections.diCompany.StartTransaction();
-                               // Orders whose call is marked as having service items get no transfer.
-                               // Documento then keeps whatever value it held before.
+                               // Orders whose call is marked as having service items get no transfer,
+                               // and Documento stays empty.
                                if (!PossuiItensServico)
                                    Documento = BLLTransf.GerarTransferencia(OsTable, i, I, oForm);
                                BLLOs.AtualizaOS(I, DAL.DALOrdemServico.tp_Os.Transferencia, BoObjectTypes.oStockTransfer, Documento, OsTable, i, "", "", false);
