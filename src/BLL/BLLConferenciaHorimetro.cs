@@ -373,8 +373,9 @@ namespace IntegracaoSync.BLL
                 int amult;
                 double resul;
                 string Mac;
-                // The loop bound is 1, so at most one machine is updated per call.
-                for (int i = 0; i < 1; i++)
+                // The loop bound is 1, so at most one machine is updated per call, and none when
+                // DtHor has no reading.
+                for (int i = 0; i < 1 && i < DtHor.Rows.Count; i++)
                 {
                     
                     Mac = DtHor.Columns.Item("colMaq").Cells.Item(i).Value.ToString().Trim();

@@ -142,10 +142,10 @@ namespace IntegracaoSync.BLL
                               }
 
                               B1Connections.diCompany.StartTransaction();
-                               // The delivery date comes from the first reading row, so this relies
-                               // on DtHorOs holding at least one row.
+                               // The delivery date comes from the first reading row, or from the
+                               // order's execution date when there is no reading.
                                if (!PossuiItensServico)
-                                   Documento = BLLEntrega.GerarEntrega(OsTable, i, I, oForm, BLLEntrega.tp_Doc.Esboco, DateTime.Parse(HorOsTable.Columns.Item("colDtCol").Cells.Item(0).Value.ToString().Trim()));
+                                   Documento = BLLEntrega.GerarEntrega(OsTable, i, I, oForm, BLLEntrega.tp_Doc.Esboco, DateTime.Parse((HorOsTable.Rows.Count > 0 ? HorOsTable.Columns.Item("colDtCol").Cells.Item(0) : OsTable.Columns.Item("colDtExec").Cells.Item(i)).Value.ToString().Trim()));
                               // Readings are written inside the same transaction as the delivery and
                               // the order update.
                               BLLHorimetro.AtualizarHorimetro(HorOsTable);
@@ -193,7 +193,7 @@ namespace IntegracaoSync.BLL
                               BLLOs.AtualizaOS(v_CodOsB, DAL.DALOrdemServico.tp_Os.Corretiva, OsTable, i, I.ToString());
 
                                if (!PossuiItensServico)
-                                   Documento = BLLEntrega.GerarEntrega(OsTable, i, v_CodOsB, oForm, BLLEntrega.tp_Doc.Esboco, DateTime.Parse(HorOsTable.Columns.Item("colDtCol").Cells.Item(0).Value.ToString().Trim()));
+                                   Documento = BLLEntrega.GerarEntrega(OsTable, i, v_CodOsB, oForm, BLLEntrega.tp_Doc.Esboco, DateTime.Parse((HorOsTable.Rows.Count > 0 ? HorOsTable.Columns.Item("colDtCol").Cells.Item(0) : OsTable.Columns.Item("colDtExec").Cells.Item(i)).Value.ToString().Trim()));
 
                               // The second update on the new call runs after the delivery draft
                               // exists.
