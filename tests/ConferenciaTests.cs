@@ -155,6 +155,34 @@ INSERT INTO OCLG(ClgCode,Details,parentId,parentType,U_SBZ_Coletor) VALUES(1,'',
                 .SelectMany(d => File.ReadAllLines(Path.Combine(d, "OS_Retorno.txt"))).Select(l => l.Split('|')[0]));
         }
 
+        [Fact]
+        public void ARefusedOrderLetsTheNextOnesRunAndOnlyItsLineStaysInWindows1252()
+        {
+            var db = Company(out var ret);
+            AddOn.Exec(db, Calls + @"INSERT INTO OSCL(callID,DocNum,customer,itemCode,internalSN,insID,technician,U_SBZ_TpItem) VALUES(14,14,'C1','SN1','SN1',1,1,'S');
+INSERT INTO OCLG(ClgCode,Details,parentId,parentType,U_SBZ_Coletor) VALUES(3,'',14,191,'SEPA');");
+            var cp1252 = System.Text.Encoding.GetEncoding(1252);
+            var refused = Order("20", "SEPARADA").Replace("obs", "revisão");
+            File.WriteAllText(Path.Combine(ret, "OS_Retorno.txt"), Order("10", "SEPARADA") + refused + Order("14", "SEPARADA") + Order("11", "CONCLUIDO"), cp1252);
+            File.WriteAllText(Path.Combine(ret, "10I.txt"), "10|P1|2|Filtro\r\n");
+            File.WriteAllText(Path.Combine(ret, "11I.txt"), "11|P1|3|Filtro\r\n");
+
+            var output = Run(db, "menu mnuConfOsHor", "click btnCar", "click mtxOs colAtu 1", "click mtxOs colAtu 2", "click mtxOs colAtu 3",
+                "click mtxOs colAtu 4", "click btnProc", "quit");
+            Assert.Equal(new[] { "message: O arquivo de separação para a OS 20 não foi gerado" }, output.Where(l => l.StartsWith("message:")));
+            // 14 has service items, so its TRANSF activity names no transfer, not that of 10
+            Assert.Equal("10 TRANSF 1;14 TRANSF ;11 REME ", Lines(db, "SELECT parentId || ' ' || U_SBZ_Coletor || ' ' || IFNULL(DocEntry,'') FROM OCLG WHERE ClgCode > 3 ORDER BY ClgCode"));
+            // 11 has no readings file: its draft delivery is dated on the order's execution date
+            Assert.Equal("2026-01-15 P1 11", Lines(db, "SELECT DocDate || ' ' || ItemCode || ' ' || U_SBZ_Os FROM ODRF JOIN DRF1 USING (DocEntry)"));
+            Assert.Equal(new[] { "10I.txt", "11I.txt", "OS_Retorno.txt" }, Archived(ret));
+            Assert.Equal(new[] { refused.Trim() }, File.ReadAllLines(Path.Combine(ret, "OS_Retorno.txt"), cp1252));
+
+            // a blank last line is reported at load and stops no ticked order
+            File.AppendAllText(Path.Combine(ret, "OS_Retorno.txt"), "\r\n");
+            output = Run(db, "menu mnuConfOsHor", "click btnCar", "click mtxOs colAtu 1", "click btnProc", "quit");
+            Assert.Equal("message: O arquivo de separação para a OS 20 não foi gerado", output.Last(l => l.StartsWith("message:")));
+        }
+
         static string Lines(string db, string sql) =>
             string.Join(";", AddOn.Query(db, sql).Rows.Cast<System.Data.DataRow>().Select(r => Convert.ToString(r[0], System.Globalization.CultureInfo.InvariantCulture)));
 

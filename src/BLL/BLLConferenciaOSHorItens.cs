@@ -242,9 +242,9 @@ namespace IntegracaoSync.BLL
                      TxtSemItem = new StringBuilder();
 
                      // The whole file is read before the writer opens it, because the StreamWriter
-                     // truncates the file on open.
-                     string[] AqLinhas = File.ReadAllLines(DirDestino + "\\OS_Retorno.txt");
-                     StreamWriter TxtSWSemItem = new StreamWriter(DirDestino + "\\OS_Retorno.txt");
+                     // truncates the file on open. Both use Windows-1252, as LerArquivoOs does.
+                     string[] AqLinhas = File.ReadAllLines(DirDestino + "\\OS_Retorno.txt", Encoding.GetEncoding(1252));
+                     StreamWriter TxtSWSemItem = new StreamWriter(DirDestino + "\\OS_Retorno.txt", false, Encoding.GetEncoding(1252));
                      String TextMover = "";
 
                      // Every line is kept except those whose first field equals this order's code.
@@ -267,7 +267,7 @@ namespace IntegracaoSync.BLL
                      TxtSWSemItem.Close();
 
                      // Adds the removed line to the archive copy, after those of earlier rows.
-                     StreamWriter txt = new StreamWriter(valorDirDestino + "\\OS_Retorno.txt", true);
+                     StreamWriter txt = new StreamWriter(valorDirDestino + "\\OS_Retorno.txt", true, Encoding.GetEncoding(1252));
                      txt.WriteLine(TextMover);
                      txt.Close();
 
