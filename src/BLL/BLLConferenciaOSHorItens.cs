@@ -377,23 +377,28 @@ namespace IntegracaoSync.BLL
             String line;
             int Linha = 0;
 
-            while ((line = TxtItens.ReadLine()) != null)
+            try
             {
-                Linha++;
-                Dt.Rows.Add();
-                String[] Vetor = line.Split('|');
+                while ((line = TxtItens.ReadLine()) != null)
+                {
+                    Linha++;
+                    Dt.Rows.Add();
+                    String[] Vetor = line.Split('|');
 
-                Dt.Columns.Item("colLin").Cells.Item(Dt.Rows.Count - 1).Value = Linha.ToString();
-                Dt.Columns.Item("colOrd").Cells.Item(Dt.Rows.Count - 1).Value = Vetor[0].ToString().Trim();
+                    Dt.Columns.Item("colLin").Cells.Item(Dt.Rows.Count - 1).Value = Linha.ToString();
+                    Dt.Columns.Item("colOrd").Cells.Item(Dt.Rows.Count - 1).Value = Vetor[0].ToString().Trim();
 
-                Dt.Columns.Item("colCdProd").Cells.Item(Dt.Rows.Count - 1).Value = Vetor[1].ToString().Trim();
-                Dt.Columns.Item("colDesc").Cells.Item(Dt.Rows.Count - 1).Value = Vetor[3].ToString().Trim();
-                // The quantity is parsed with the current culture. A bad number throws out of this
-                // method and leaves the file open.
-                Dt.Columns.Item("colQtdApn").Cells.Item(Dt.Rows.Count - 1).Value = double.Parse(Vetor[2].ToString().Trim());
+                    Dt.Columns.Item("colCdProd").Cells.Item(Dt.Rows.Count - 1).Value = Vetor[1].ToString().Trim();
+                    Dt.Columns.Item("colDesc").Cells.Item(Dt.Rows.Count - 1).Value = Vetor[3].ToString().Trim();
+                    // The quantity is parsed with the current culture. A bad number throws out of this
+                    // method after the file is closed.
+                    Dt.Columns.Item("colQtdApn").Cells.Item(Dt.Rows.Count - 1).Value = double.Parse(Vetor[2].ToString().Trim());
+                }
             }
-
-            TxtItens.Close();
+            finally
+            {
+                TxtItens.Close();
+            }
         }
 
         /// <summary>
@@ -414,20 +419,26 @@ namespace IntegracaoSync.BLL
             String line;
             int Linha = 0;
 
-            while ((line = TxtHor.ReadLine()) != null)
+            try
             {
-                Linha++;
-                Dt.Rows.Add();
-                String[] Vetor = line.Split('|');
+                while ((line = TxtHor.ReadLine()) != null)
+                {
+                    Linha++;
+                    Dt.Rows.Add();
+                    String[] Vetor = line.Split('|');
 
-                Dt.Columns.Item("colLin").Cells.Item(Dt.Rows.Count - 1).Value = Linha.ToString();
-                Dt.Columns.Item("colOrd").Cells.Item(Dt.Rows.Count - 1).Value = Vetor[4].ToString().Trim();
+                    Dt.Columns.Item("colLin").Cells.Item(Dt.Rows.Count - 1).Value = Linha.ToString();
+                    Dt.Columns.Item("colOrd").Cells.Item(Dt.Rows.Count - 1).Value = Vetor[4].ToString().Trim();
 
-                Dt.Columns.Item("colMaq").Cells.Item(Dt.Rows.Count - 1).Value = Vetor[0].ToString().Trim();
-                Dt.Columns.Item("colHor").Cells.Item(Dt.Rows.Count - 1).Value = double.Parse(Vetor[1].ToString().Trim());
-                Dt.Columns.Item("colDtCol").Cells.Item(Dt.Rows.Count - 1).Value = Vetor[2].ToString().Trim();
+                    Dt.Columns.Item("colMaq").Cells.Item(Dt.Rows.Count - 1).Value = Vetor[0].ToString().Trim();
+                    Dt.Columns.Item("colHor").Cells.Item(Dt.Rows.Count - 1).Value = double.Parse(Vetor[1].ToString().Trim());
+                    Dt.Columns.Item("colDtCol").Cells.Item(Dt.Rows.Count - 1).Value = Vetor[2].ToString().Trim();
+                }
             }
-            TxtHor.Close();
+            finally
+            {
+                TxtHor.Close();
+            }
         }
 
         /// <summary>
