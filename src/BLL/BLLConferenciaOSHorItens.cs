@@ -669,7 +669,7 @@ namespace IntegracaoSync.BLL
         /// </summary>
         public void CarregarTodosItens(Form oForm)
         {
-            int I;
+            long I;
             
             Matrix MatrizOs = ((Matrix)oForm.Items.Item("mtxOs").Specific);
             Matrix MatrizItemOs = ((Matrix)oForm.Items.Item("mtxItensOs").Specific);
@@ -677,9 +677,8 @@ namespace IntegracaoSync.BLL
 
             for (int i = 1; i <= MatrizOs.RowCount; i++)
             {
-                // int.Parse here fails for collector codes longer than int allows, unlike the long
-                // used elsewhere.
-                I = int.Parse(((EditText)(MatrizOs.Columns.Item("colOrd").Cells.Item(i).Specific)).Value.ToString().Trim());
+                // Parsed as long, as elsewhere, so that long collector codes fit.
+                I = long.Parse(((EditText)(MatrizOs.Columns.Item("colOrd").Cells.Item(i).Specific)).Value.ToString().Trim());
 
                 if (Itens.GetByKey(I) == true)
                 {
