@@ -718,14 +718,14 @@ namespace IntegracaoSync.BLL
         }
 
         /// <summary>
-        /// Codes over 10 characters are looked up by the collector code field and give 0 when not
-        /// found. Anything else must be a numeric call id.
+        /// Codes of 10 or more characters are looked up by the collector code field and give 0 when
+        /// not found. Anything else must be a numeric call id.
         /// </summary>
         public int LocalizaOS(string NumeroOrdemServico)
         {
             int OrdemId = 0;
             Recordset qOs = ((Recordset)(B1Connections.diCompany.GetBusinessObject(BoObjectTypes.BoRecordset)));
-            if (NumeroOrdemServico.Trim().Length > 10)
+            if (NumeroOrdemServico.Trim().Length >= 10)
             {
                 qOs.DoQuery("SELECT callID FROM OSCL WHERE U_SBZ_CodChamColetor = '" + NumeroOrdemServico.Trim().Replace("'", "''") + "'");
                 if (!string.IsNullOrEmpty(qOs.Fields.Item("callID").Value.ToString()))
