@@ -72,139 +72,139 @@ namespace IntegracaoSync.BLL
                   {
                      try
                      {
-                        // Only flagged rows are looked up, so an unflagged row with no order code
-                        // (a blank line of the file) stops nothing.
-                        I = LocalizaOS(OsTable.Columns.Item("colOrd").Cells.Item(i).Value.ToString());
-                        // Selecting the row makes PreencherItens/PreencherHorimetro load this order's
-                        // items and readings into DtItemOs/DtHorOs before the documents are
-                        // generated.
-                        Matriz.SelectRow(i + 1, true, false);
-                        PreencherItens(oForm);
-                        PreencherHorimetro(oForm);
+                     // Only flagged rows are looked up, so an unflagged row with no order code
+                     // (a blank line of the file) stops nothing.
+                     I = LocalizaOS(OsTable.Columns.Item("colOrd").Cells.Item(i).Value.ToString());
+                     // Selecting the row makes PreencherItens/PreencherHorimetro load this order's
+                     // items and readings into DtItemOs/DtHorOs before the documents are
+                     // generated.
+                     Matriz.SelectRow(i + 1, true, false);
+                     PreencherItens(oForm);
+                     PreencherHorimetro(oForm);
 
-                         OrdemServico.GetByKey(I);
-                         bool PossuiItensServico = VerificaSePossuiItensServico(I);
-                         Documento = "";
+                      OrdemServico.GetByKey(I);
+                      bool PossuiItensServico = VerificaSePossuiItensServico(I);
+                      Documento = "";
 
-                        string sit = OsTable.Columns.Item("colSit").Cells.Item(i).Value.ToString().Trim().ToUpper();
-                        switch (sit)
-                        {
-                           // Separation rules: the SEPA activity must exist, and no activity of this
-                           // call may already carry a separation date. The first query gives the more
-                           // specific message when both conditions hold.
-                           case "SEPARADA":
-                              QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.parentId = '" + I.ToString() + "' AND T0.parentType = '191' AND T0.U_SBZ_Coletor = 'SEPA' AND T1.U_SBZ_DtSep IS NOT NULL");
-                              if (!QueryOs.EoF)
-                              {
-                                 throw new Exception("Já foi gerada separação para a OS " + I.ToString());
-                              }
+                     string sit = OsTable.Columns.Item("colSit").Cells.Item(i).Value.ToString().Trim().ToUpper();
+                     switch (sit)
+                     {
+                        // Separation rules: the SEPA activity must exist, and no activity of this
+                        // call may already carry a separation date. The first query gives the more
+                        // specific message when both conditions hold.
+                        case "SEPARADA":
+                           QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.parentId = '" + I.ToString() + "' AND T0.parentType = '191' AND T0.U_SBZ_Coletor = 'SEPA' AND T1.U_SBZ_DtSep IS NOT NULL");
+                           if (!QueryOs.EoF)
+                           {
+                              throw new Exception("Já foi gerada separação para a OS " + I.ToString());
+                           }
 
-                              QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.parentId = '" + I.ToString() + "' AND T0.parentType = '191' AND T0.U_SBZ_Coletor = 'SEPA'");
-                              if (QueryOs.EoF)
-                              {
-                                 throw new Exception("O arquivo de separação para a OS " + I.ToString() + " não foi gerado");
-                              }
+                           QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.parentId = '" + I.ToString() + "' AND T0.parentType = '191' AND T0.U_SBZ_Coletor = 'SEPA'");
+                           if (QueryOs.EoF)
+                           {
+                              throw new Exception("O arquivo de separação para a OS " + I.ToString() + " não foi gerado");
+                           }
 
-                              QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.parentId = '" + I.ToString() + "' AND T0.parentType = '191' AND T1.U_SBZ_DtSep IS NOT NULL");
-                              if (!QueryOs.EoF)
-                              {
-                                 throw new Exception("Já foi gerada separação para a OS " + I.ToString());
-                              }
+                           QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.parentId = '" + I.ToString() + "' AND T0.parentType = '191' AND T1.U_SBZ_DtSep IS NOT NULL");
+                           if (!QueryOs.EoF)
+                           {
+                              throw new Exception("Já foi gerada separação para a OS " + I.ToString());
+                           }
 
-                              // The transfer and the order update commit or roll back together.
-                              B1Connections.diCompany.StartTransaction();
-                               // Orders whose call is marked as having service items get no transfer,
-                               // and Documento stays empty.
-                               if (!PossuiItensServico)
-                                   Documento = BLLTransf.GerarTransferencia(OsTable, i, I, oForm);
-                               BLLOs.AtualizaOS(I, DAL.DALOrdemServico.tp_Os.Transferencia, BoObjectTypes.oStockTransfer, Documento, OsTable, i, "", "", false);
+                           // The transfer and the order update commit or roll back together.
+                           B1Connections.diCompany.StartTransaction();
+                            // Orders whose call is marked as having service items get no transfer,
+                            // and Documento stays empty.
+                            if (!PossuiItensServico)
+                                Documento = BLLTransf.GerarTransferencia(OsTable, i, I, oForm);
+                            BLLOs.AtualizaOS(I, DAL.DALOrdemServico.tp_Os.Transferencia, BoObjectTypes.oStockTransfer, Documento, OsTable, i, "", "", false);
 
-                              if (B1Connections.diCompany.InTransaction) { B1Connections.diCompany.EndTransaction(BoWfTransOpt.wf_Commit); }
-                              break;
-                           // Completion needs an earlier SEPA activity, no REME activity yet, and a
-                           // separation date filled in.
-                           case "CONCLUIDO":
-                              QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.parentId = '" + I.ToString() + "' AND T0.parentType = '191' AND T0.U_SBZ_Coletor = 'SEPA'");
-                              if (QueryOs.EoF)
-                              {
-                                 throw new Exception("O arquivo de separação para a OS " + I.ToString() + " não foi gerado");
-                              }
+                           if (B1Connections.diCompany.InTransaction) { B1Connections.diCompany.EndTransaction(BoWfTransOpt.wf_Commit); }
+                           break;
+                        // Completion needs an earlier SEPA activity, no REME activity yet, and a
+                        // separation date filled in.
+                        case "CONCLUIDO":
+                           QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.parentId = '" + I.ToString() + "' AND T0.parentType = '191' AND T0.U_SBZ_Coletor = 'SEPA'");
+                           if (QueryOs.EoF)
+                           {
+                              throw new Exception("O arquivo de separação para a OS " + I.ToString() + " não foi gerado");
+                           }
 
-                              QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.parentId = '" + I.ToString() + "' AND T0.parentType = '191' AND T0.U_SBZ_Coletor = 'REME'");
-                              if (!QueryOs.EoF)
-                              {
-                                 throw new Exception("OS " + I.ToString() + " já foi concluída");
-                              }
-                              QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.parentId = '" + I.ToString() + "' AND T0.parentType = '191' AND (T1.U_SBZ_DtSep IS NULL OR T1.U_SBZ_DtSep = '')");
-                              if (!QueryOs.EoF)
-                              {
-                                 throw new Exception("A data de separação da OS " + I.ToString() + " esta em branco");
-                              }
+                           QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.parentId = '" + I.ToString() + "' AND T0.parentType = '191' AND T0.U_SBZ_Coletor = 'REME'");
+                           if (!QueryOs.EoF)
+                           {
+                              throw new Exception("OS " + I.ToString() + " já foi concluída");
+                           }
+                           QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.parentId = '" + I.ToString() + "' AND T0.parentType = '191' AND (T1.U_SBZ_DtSep IS NULL OR T1.U_SBZ_DtSep = '')");
+                           if (!QueryOs.EoF)
+                           {
+                              throw new Exception("A data de separação da OS " + I.ToString() + " esta em branco");
+                           }
 
-                              B1Connections.diCompany.StartTransaction();
-                               // The delivery date comes from the first reading row, or from the
-                               // order's execution date when there is no reading.
-                               if (!PossuiItensServico)
-                                   Documento = BLLEntrega.GerarEntrega(OsTable, i, I, oForm, BLLEntrega.tp_Doc.Esboco, DateTime.Parse((HorOsTable.Rows.Count > 0 ? HorOsTable.Columns.Item("colDtCol").Cells.Item(0) : OsTable.Columns.Item("colDtExec").Cells.Item(i)).Value.ToString().Trim()));
-                              // Readings are written inside the same transaction as the delivery and
-                              // the order update.
-                              BLLHorimetro.AtualizarHorimetro(HorOsTable);
-                              BLLOs.AtualizaOS(I, DAL.DALOrdemServico.tp_Os.Remessa, BoObjectTypes.oDeliveryNotes, Documento, OsTable, i, "", OsTable.Columns.Item("colTec").Cells.Item(i).Value.ToString().Trim(), true);
+                           B1Connections.diCompany.StartTransaction();
+                            // The delivery date comes from the first reading row, or from the
+                            // order's execution date when there is no reading.
+                            if (!PossuiItensServico)
+                                Documento = BLLEntrega.GerarEntrega(OsTable, i, I, oForm, BLLEntrega.tp_Doc.Esboco, DateTime.Parse((HorOsTable.Rows.Count > 0 ? HorOsTable.Columns.Item("colDtCol").Cells.Item(0) : OsTable.Columns.Item("colDtExec").Cells.Item(i)).Value.ToString().Trim()));
+                           // Readings are written inside the same transaction as the delivery and
+                           // the order update.
+                           BLLHorimetro.AtualizarHorimetro(HorOsTable);
+                           BLLOs.AtualizaOS(I, DAL.DALOrdemServico.tp_Os.Remessa, BoObjectTypes.oDeliveryNotes, Documento, OsTable, i, "", OsTable.Columns.Item("colTec").Cells.Item(i).Value.ToString().Trim(), true);
 
-                              if (B1Connections.diCompany.InTransaction) { B1Connections.diCompany.EndTransaction(BoWfTransOpt.wf_Commit); }
-                              break;
-                           case "PREVENTIVA VISUAL":
-                           case "TROCA DE PNEU":
-                           case "CORRETIVA":
-                              // These situations create a new corrective call instead of updating
-                              // call I.
-                              OS = OsTable.Columns.Item("colOrd").Cells.Item(i).Value.ToString();
-                              string CodNoSysOrigem = "";
-                              // A code of 10 or more characters is the collector's own number and is
-                              // passed on as the origin code. Shorter codes are internal call
-                              // numbers.
-                              if (OS.Trim().Length >= 10)
-                              {
-                                 CodNoSysOrigem = OS;
-                              }
-                              else
-                              {
-                                 CodNoSysOrigem = "";
-                              }
+                           if (B1Connections.diCompany.InTransaction) { B1Connections.diCompany.EndTransaction(BoWfTransOpt.wf_Commit); }
+                           break;
+                        case "PREVENTIVA VISUAL":
+                        case "TROCA DE PNEU":
+                        case "CORRETIVA":
+                           // These situations create a new corrective call instead of updating
+                           // call I.
+                           OS = OsTable.Columns.Item("colOrd").Cells.Item(i).Value.ToString();
+                           string CodNoSysOrigem = "";
+                           // A code of 10 or more characters is the collector's own number and is
+                           // passed on as the origin code. Shorter codes are internal call
+                           // numbers.
+                           if (OS.Trim().Length >= 10)
+                           {
+                              CodNoSysOrigem = OS;
+                           }
+                           else
+                           {
+                              CodNoSysOrigem = "";
+                           }
 
-                              // Duplicate checks here match on the activity Details text, not on call
-                              // I. Quotes are doubled to keep the literal intact.
-                              QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.Details = '" + OS.Trim().Replace("'", "''") + "' AND T0.parentType = '191' AND T0.U_SBZ_Coletor = 'CORR'");
-                              if (!QueryOs.EoF)
-                              {
-                                 throw new Exception("Já foi gerada correção para a OS " + I.ToString());
-                              }
-                              QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.Details = '" + OS.Trim().Replace("'", "''") + "' AND T0.parentType = '191' AND (T1.U_SBZ_DtSep IS NULL OR T1.U_SBZ_DtSep = '')");
-                              if (!QueryOs.EoF)
-                              {
-                                 throw new Exception("A data de separação da OS " + OS.Trim() + " esta em branco");
-                              }
-                              B1Connections.diCompany.StartTransaction();
+                           // Duplicate checks here match on the activity Details text, not on call
+                           // I. Quotes are doubled to keep the literal intact.
+                           QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.Details = '" + OS.Trim().Replace("'", "''") + "' AND T0.parentType = '191' AND T0.U_SBZ_Coletor = 'CORR'");
+                           if (!QueryOs.EoF)
+                           {
+                              throw new Exception("Já foi gerada correção para a OS " + I.ToString());
+                           }
+                           QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.Details = '" + OS.Trim().Replace("'", "''") + "' AND T0.parentType = '191' AND (T1.U_SBZ_DtSep IS NULL OR T1.U_SBZ_DtSep = '')");
+                           if (!QueryOs.EoF)
+                           {
+                              throw new Exception("A data de separação da OS " + OS.Trim() + " esta em branco");
+                           }
+                           B1Connections.diCompany.StartTransaction();
 
-                              // The new call's key is parsed as an int. A non-numeric return throws
-                              // and rolls this order back.
-                              v_CodOsB = int.Parse(BLLOs.GerarOrdemServico(i, oForm, sit, OsTable.Columns.Item("colTec").Cells.Item(i).Value.ToString().Trim(), CodNoSysOrigem));
-                              // Links the new call to the original call I.
-                              BLLOs.AtualizaOS(v_CodOsB, DAL.DALOrdemServico.tp_Os.Corretiva, OsTable, i, I.ToString());
+                           // The new call's key is parsed as an int. A non-numeric return throws
+                           // and rolls this order back.
+                           v_CodOsB = int.Parse(BLLOs.GerarOrdemServico(i, oForm, sit, OsTable.Columns.Item("colTec").Cells.Item(i).Value.ToString().Trim(), CodNoSysOrigem));
+                           // Links the new call to the original call I.
+                           BLLOs.AtualizaOS(v_CodOsB, DAL.DALOrdemServico.tp_Os.Corretiva, OsTable, i, I.ToString());
 
-                               if (!PossuiItensServico)
-                                   Documento = BLLEntrega.GerarEntrega(OsTable, i, v_CodOsB, oForm, BLLEntrega.tp_Doc.Esboco, DateTime.Parse((HorOsTable.Rows.Count > 0 ? HorOsTable.Columns.Item("colDtCol").Cells.Item(0) : OsTable.Columns.Item("colDtExec").Cells.Item(i)).Value.ToString().Trim()));
+                            if (!PossuiItensServico)
+                                Documento = BLLEntrega.GerarEntrega(OsTable, i, v_CodOsB, oForm, BLLEntrega.tp_Doc.Esboco, DateTime.Parse((HorOsTable.Rows.Count > 0 ? HorOsTable.Columns.Item("colDtCol").Cells.Item(0) : OsTable.Columns.Item("colDtExec").Cells.Item(i)).Value.ToString().Trim()));
 
-                              // The second update on the new call runs after the delivery draft
-                              // exists.
-                              BLLOs.AtualizaOS(v_CodOsB, DAL.DALOrdemServico.tp_Os.Esboco_Alerta, OsTable, i, "");
-                              BLLHorimetro.AtualizarHorimetro(HorOsTable);
+                           // The second update on the new call runs after the delivery draft
+                           // exists.
+                           BLLOs.AtualizaOS(v_CodOsB, DAL.DALOrdemServico.tp_Os.Esboco_Alerta, OsTable, i, "");
+                           BLLHorimetro.AtualizarHorimetro(HorOsTable);
 
-                              if (B1Connections.diCompany.InTransaction) { B1Connections.diCompany.EndTransaction(BoWfTransOpt.wf_Commit); }
-                              break;
-                           default:
-                              break;
-                        }
+                           if (B1Connections.diCompany.InTransaction) { B1Connections.diCompany.EndTransaction(BoWfTransOpt.wf_Commit); }
+                           break;
+                        default:
+                           break;
+                     }
                      }
                      catch (Exception Ex)
                      {
@@ -291,7 +291,7 @@ namespace IntegracaoSync.BLL
                // After a refusal the grids stay as they are, so the user can change the flags.
                if (Recusadas.Count == 0)
                {
-                  LimparMatrix(oForm);
+               LimparMatrix(oForm);
                }
                B1Connections.theAppl.StatusBar.SetText("Processo finalizado", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_Success);
             }
@@ -379,25 +379,25 @@ namespace IntegracaoSync.BLL
 
             try
             {
-                while ((line = TxtItens.ReadLine()) != null)
-                {
-                    Linha++;
-                    Dt.Rows.Add();
-                    String[] Vetor = line.Split('|');
+            while ((line = TxtItens.ReadLine()) != null)
+            {
+                Linha++;
+                Dt.Rows.Add();
+                String[] Vetor = line.Split('|');
 
-                    Dt.Columns.Item("colLin").Cells.Item(Dt.Rows.Count - 1).Value = Linha.ToString();
-                    Dt.Columns.Item("colOrd").Cells.Item(Dt.Rows.Count - 1).Value = Vetor[0].ToString().Trim();
+                Dt.Columns.Item("colLin").Cells.Item(Dt.Rows.Count - 1).Value = Linha.ToString();
+                Dt.Columns.Item("colOrd").Cells.Item(Dt.Rows.Count - 1).Value = Vetor[0].ToString().Trim();
 
-                    Dt.Columns.Item("colCdProd").Cells.Item(Dt.Rows.Count - 1).Value = Vetor[1].ToString().Trim();
-                    Dt.Columns.Item("colDesc").Cells.Item(Dt.Rows.Count - 1).Value = Vetor[3].ToString().Trim();
-                    // The quantity is parsed with the current culture. A bad number throws out of this
+                Dt.Columns.Item("colCdProd").Cells.Item(Dt.Rows.Count - 1).Value = Vetor[1].ToString().Trim();
+                Dt.Columns.Item("colDesc").Cells.Item(Dt.Rows.Count - 1).Value = Vetor[3].ToString().Trim();
+                // The quantity is parsed with the current culture. A bad number throws out of this
                     // method after the file is closed.
-                    Dt.Columns.Item("colQtdApn").Cells.Item(Dt.Rows.Count - 1).Value = double.Parse(Vetor[2].ToString().Trim());
-                }
+                Dt.Columns.Item("colQtdApn").Cells.Item(Dt.Rows.Count - 1).Value = double.Parse(Vetor[2].ToString().Trim());
+            }
             }
             finally
             {
-                TxtItens.Close();
+            TxtItens.Close();
             }
         }
 
@@ -421,23 +421,23 @@ namespace IntegracaoSync.BLL
 
             try
             {
-                while ((line = TxtHor.ReadLine()) != null)
-                {
-                    Linha++;
-                    Dt.Rows.Add();
-                    String[] Vetor = line.Split('|');
+            while ((line = TxtHor.ReadLine()) != null)
+            {
+                Linha++;
+                Dt.Rows.Add();
+                String[] Vetor = line.Split('|');
 
-                    Dt.Columns.Item("colLin").Cells.Item(Dt.Rows.Count - 1).Value = Linha.ToString();
-                    Dt.Columns.Item("colOrd").Cells.Item(Dt.Rows.Count - 1).Value = Vetor[4].ToString().Trim();
+                Dt.Columns.Item("colLin").Cells.Item(Dt.Rows.Count - 1).Value = Linha.ToString();
+                Dt.Columns.Item("colOrd").Cells.Item(Dt.Rows.Count - 1).Value = Vetor[4].ToString().Trim();
 
-                    Dt.Columns.Item("colMaq").Cells.Item(Dt.Rows.Count - 1).Value = Vetor[0].ToString().Trim();
-                    Dt.Columns.Item("colHor").Cells.Item(Dt.Rows.Count - 1).Value = double.Parse(Vetor[1].ToString().Trim());
-                    Dt.Columns.Item("colDtCol").Cells.Item(Dt.Rows.Count - 1).Value = Vetor[2].ToString().Trim();
-                }
+                Dt.Columns.Item("colMaq").Cells.Item(Dt.Rows.Count - 1).Value = Vetor[0].ToString().Trim();
+                Dt.Columns.Item("colHor").Cells.Item(Dt.Rows.Count - 1).Value = double.Parse(Vetor[1].ToString().Trim());
+                Dt.Columns.Item("colDtCol").Cells.Item(Dt.Rows.Count - 1).Value = Vetor[2].ToString().Trim();
+            }
             }
             finally
             {
-                TxtHor.Close();
+            TxtHor.Close();
             }
         }
 
