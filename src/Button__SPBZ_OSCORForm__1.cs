@@ -27,7 +27,7 @@ namespace IntegracaoSync
             SAPbouiCOM.Form oForm = B1Connections.theAppl.Forms.Item(pVal.FormUID);
 
             SAPbouiCOM.Item oItem = ((SAPbouiCOM.Item)(oForm.Items.Item("1")));
-            SAPbouiCOM.Button Button0 = ((SAPbouiCOM.Button)(oItem.Specific));
+            SAPbouiCOM.Button oButton = ((SAPbouiCOM.Button)(oItem.Specific));
 
             // Items are validated and saved only in update mode; in any other mode the form just
             // closes.
@@ -106,7 +106,7 @@ namespace IntegracaoSync
 
             oItem = null;
 
-            Button0 = null;
+            oButton = null;
         }
 
         /// <summary>

@@ -25,7 +25,7 @@ namespace IntegracaoSync
             SAPbouiCOM.Form oForm = B1Connections.theAppl.Forms.Item(pVal.FormUID);
 
             SAPbouiCOM.Item oItem = ((SAPbouiCOM.Item)(oForm.Items.Item("1")));
-            SAPbouiCOM.Button Button0 = ((SAPbouiCOM.Button)(oItem.Specific));
+            SAPbouiCOM.Button oButton = ((SAPbouiCOM.Button)(oItem.Specific));
 
             SAPbouiCOM.Matrix oMtx = ((SAPbouiCOM.Matrix)(oForm.Items.Item("mtxItem").Specific));
 

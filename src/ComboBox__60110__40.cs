@@ -18,8 +18,8 @@ namespace IntegracaoSync
         [B1WizardBase.B1Listener(SAPbouiCOM.BoEventTypes.et_CLICK, true)]
         public virtual bool OnBeforeClick(SAPbouiCOM.ItemEvent pVal)
         {
-            SAPbouiCOM.Form frmADO = B1WizardBase.B1Connections.theAppl.Forms.Item(pVal.FormUID);
-            SAPbouiCOM.Item oItem_40 = frmADO.Items.Item("40");
+            SAPbouiCOM.Form oForm = B1WizardBase.B1Connections.theAppl.Forms.Item(pVal.FormUID);
+            SAPbouiCOM.Item oItem_40 = oForm.Items.Item("40");
             SAPbouiCOM.ComboBox oCombo_40 = (SAPbouiCOM.ComboBox)oItem_40.Specific;
 
             // Reads the "tempDTOS" table from the sandbox, though nothing in this method uses it.

@@ -37,9 +37,9 @@ namespace IntegracaoSync
                 // Always empty here because of the check above.
                 string formFilterCond = ((EditText)(oForm.Items.Item("txtCnCus").Specific)).Value.ToString().Trim();
 
-                string formSRGCUniqueID = oForm.UniqueID;
+                string formUid = oForm.UniqueID;
 
-                Form__SPBZ_CENCUS.InitializeForm(formFilterCond, oFormSPBZ_CENCUS, formSRGCUniqueID);
+                Form__SPBZ_CENCUS.InitializeForm(formFilterCond, oFormSPBZ_CENCUS, formUid);
             }
         }
     }

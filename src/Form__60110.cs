@@ -119,8 +119,8 @@ namespace IntegracaoSync
             oItemInicio.Height = oItem.Height;
             oItemInicio.Left = oItem.Left + (oItem.Width + 5);
             oItemInicio.Top = oItem.Top;
-            Button btnRepDia = ((Button)(oItemInicio.Specific));
-            ((Button)(btnRepDia)).Caption = "Despesas";
+            Button btnCarDesp = ((Button)(oItemInicio.Specific));
+            ((Button)(btnCarDesp)).Caption = "Despesas";
             addBtnCadIten(oForm);
         }
 
@@ -134,8 +134,8 @@ namespace IntegracaoSync
             oItemInicio.Height = oItem.Height;
             oItemInicio.Left = (oItem.Left * 3) -15;
             oItemInicio.Top = oItem.Top;
-            Button btnRepMes = ((Button)(oItemInicio.Specific));
-            ((Button)(btnRepMes)).Caption = "Itens Corretivas";
+            Button btnCadIten = ((Button)(oItemInicio.Specific));
+            ((Button)(btnCadIten)).Caption = "Itens Corretivas";
         }
         
         [B1ListenerAttribute(BoEventTypes.et_FORM_LOAD, false)]

@@ -34,9 +34,9 @@ namespace IntegracaoSync
                 // removal.
                 string vRetorno = (string)rs.Fields.Item(0).Value.ToString().Trim();
                 rs = null;
-                SAPbobsCOM.UserFieldsMD oUTD = (SAPbobsCOM.UserFieldsMD)B1WizardBase.B1Connections.diCompany.GetBusinessObject(SAPbobsCOM.BoObjectTypes.oUserFields);
-                if (oUTD.GetByKey("OCLG", int.Parse(vRetorno)) == true)
-                    bRecriar = oUTD.Remove() == 0;
+                SAPbobsCOM.UserFieldsMD oUserFieldsMD = (SAPbobsCOM.UserFieldsMD)B1WizardBase.B1Connections.diCompany.GetBusinessObject(SAPbobsCOM.BoObjectTypes.oUserFields);
+                if (oUserFieldsMD.GetByKey("OCLG", int.Parse(vRetorno)) == true)
+                    bRecriar = oUserFieldsMD.Remove() == 0;
                 // Pauses after removing the field before any other metadata work begins.
                 System.Threading.Thread.Sleep(5000);
             }

@@ -31,14 +31,14 @@ namespace IntegracaoSync
             FormFunctions oFormFunction = new FormFunctions();
             oFormSPBZ_CENCUS = oFormFunction.OpenForm("SPBZ_CENCUSForm.xml", "SPBZ_CENCUS");
 
-            string formSRGCUniqueID = oForm.UniqueID;
+            string formUid = oForm.UniqueID;
 
             // The current U_SOLVITIX_CnCus value of OINS is passed as the picker's filter.
             string formFilterCond = ((SAPbouiCOM.DBDataSource)(oForm.DataSources.DBDataSources.Item("OINS"))).GetValue("U_SOLVITIX_CnCus", 0).ToString().Trim();
 
             // Passing this form's UniqueID lets the picker know which form to return the choice
             // to.
-            Form__SPBZ_CENCUS.InitializeForm(formFilterCond, oFormSPBZ_CENCUS, formSRGCUniqueID);
+            Form__SPBZ_CENCUS.InitializeForm(formFilterCond, oFormSPBZ_CENCUS, formUid);
         }
     }
 }

@@ -15,7 +15,7 @@ namespace IntegracaoSync
         [B1ListenerAttribute(BoEventTypes.et_MENU_CLICK, false)]
         public virtual void OnAfterMenuClick(SAPbouiCOM.MenuEvent pVal)
         {
-            var form = new SPBZ_Functions.FormFunctions();
+            var oFormFunction = new SPBZ_Functions.FormFunctions();
             SAPbouiCOM.Matrix oMatrix = null;
             // Acts on the active form, so it only works when the menu is fired from that form.
             SAPbouiCOM.Form oForm = B1Connections.theAppl.Forms.ActiveForm;

@@ -86,21 +86,21 @@ namespace IntegracaoSync.BLL
                 else
                     OS.Append(oRst.Fields.Item("InternalSN").Value.ToString().Trim());
 
-                var business = new DAL.DALConfiguracaoAutomacao();
+                var dalConfAut = new DAL.DALConfiguracaoAutomacao();
                 var deposito = new DAL.DALDepositos();
                 OS.Append("|");
-                SAPbobsCOM.Recordset rsDepozv = (SAPbobsCOM.Recordset)
+                SAPbobsCOM.Recordset oRecCfgAut = (SAPbobsCOM.Recordset)
                        B1WizardBase.B1Connections.diCompany.GetBusinessObject(
                            SAPbobsCOM.BoObjectTypes.BoRecordset);
-                rsDepozv = business.RetornaDados();
+                oRecCfgAut = dalConfAut.RetornaDados();
                 // A blank company source warehouse aborts the whole export, even when a customer
                 // or branch warehouse would later replace it. It stops on the first row, before any
                 // file of the export is written.
-                if (rsDepozv.Fields.Item("U_DepOri").Value.ToString().Trim() == "")
+                if (oRecCfgAut.Fields.Item("U_DepOri").Value.ToString().Trim() == "")
                 {
                     throw new Exception("Depósito de origem não definido");
                 }
-                string depos = rsDepozv.Fields.Item("U_DepOri").Value.ToString().Trim();
+                string depos = oRecCfgAut.Fields.Item("U_DepOri").Value.ToString().Trim();
 
                 // Warehouse precedence: the customer's warehouse, then the branch's when several
                 // branches exist, else the company default.

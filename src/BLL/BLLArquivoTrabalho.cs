@@ -49,18 +49,18 @@ namespace IntegracaoSync.BLL
                 else
                     OS.Append(oRst.Fields.Item("InternalSN").Value.ToString().Trim());
 
-                var business = new DAL.DALConfiguracaoAutomacao();
+                var dalConfAut = new DAL.DALConfiguracaoAutomacao();
                 var deposito = new DAL.DALDepositos();
                 OS.Append("|");
-                SAPbobsCOM.Recordset rsDepozv = (SAPbobsCOM.Recordset)B1WizardBase.B1Connections.diCompany.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);
-                rsDepozv = business.RetornaDados();
+                SAPbobsCOM.Recordset oRecCfgAut = (SAPbobsCOM.Recordset)B1WizardBase.B1Connections.diCompany.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);
+                oRecCfgAut = dalConfAut.RetornaDados();
                 // A blank company source warehouse aborts the export with nothing written for the
                 // order file.
-                if (rsDepozv.Fields.Item("U_DepOri").Value.ToString().Trim() == "")
+                if (oRecCfgAut.Fields.Item("U_DepOri").Value.ToString().Trim() == "")
                 {
                     throw new Exception("Depósito de origem não definido");
                 }
-                string depos = rsDepozv.Fields.Item("U_DepOri").Value.ToString().Trim();
+                string depos = oRecCfgAut.Fields.Item("U_DepOri").Value.ToString().Trim();
 
                 var depositoCliente = deposito.RetornaDepositoCliente(oRst.Fields.Item("customer").Value.ToString().Trim());
                 if (!string.IsNullOrWhiteSpace(depositoCliente))

@@ -26,7 +26,7 @@ namespace IntegracaoSync.BLL
         /// </summary>
         public void Processar(Form oForm)
         {
-            int I = 0;
+            int ServiceCallId = 0;
             int v_CodOsB = 0;
             string Documento = "";
             List<int> Recusadas = new List<int>();
@@ -74,7 +74,7 @@ namespace IntegracaoSync.BLL
                      {
                      // Only flagged rows are looked up, so an unflagged row with no order code
                      // (a blank line of the file) stops nothing.
-                     I = LocalizaOS(OsTable.Columns.Item("colOrd").Cells.Item(i).Value.ToString());
+                     ServiceCallId = LocalizaOS(OsTable.Columns.Item("colOrd").Cells.Item(i).Value.ToString());
                      // Selecting the row makes PreencherItens/PreencherHorimetro load this order's
                      // items and readings into DtItemOs/DtHorOs before the documents are
                      // generated.
@@ -82,8 +82,8 @@ namespace IntegracaoSync.BLL
                      PreencherItens(oForm);
                      PreencherHorimetro(oForm);
 
-                      OrdemServico.GetByKey(I);
-                      bool PossuiItensServico = VerificaSePossuiItensServico(I);
+                      OrdemServico.GetByKey(ServiceCallId);
+                      bool PossuiItensServico = VerificaSePossuiItensServico(ServiceCallId);
                       Documento = "";
 
                      string sit = OsTable.Columns.Item("colSit").Cells.Item(i).Value.ToString().Trim().ToUpper();
@@ -93,22 +93,22 @@ namespace IntegracaoSync.BLL
                         // call may already carry a separation date. The first query gives the more
                         // specific message when both conditions hold.
                         case "SEPARADA":
-                           QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.parentId = '" + I.ToString() + "' AND T0.parentType = '191' AND T0.U_SBZ_Coletor = 'SEPA' AND T1.U_SBZ_DtSep IS NOT NULL");
+                           QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.parentId = '" + ServiceCallId.ToString() + "' AND T0.parentType = '191' AND T0.U_SBZ_Coletor = 'SEPA' AND T1.U_SBZ_DtSep IS NOT NULL");
                            if (!QueryOs.EoF)
                            {
-                              throw new Exception("Já foi gerada separação para a OS " + I.ToString());
+                              throw new Exception("Já foi gerada separação para a OS " + ServiceCallId.ToString());
                            }
 
-                           QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.parentId = '" + I.ToString() + "' AND T0.parentType = '191' AND T0.U_SBZ_Coletor = 'SEPA'");
+                           QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.parentId = '" + ServiceCallId.ToString() + "' AND T0.parentType = '191' AND T0.U_SBZ_Coletor = 'SEPA'");
                            if (QueryOs.EoF)
                            {
-                              throw new Exception("O arquivo de separação para a OS " + I.ToString() + " não foi gerado");
+                              throw new Exception("O arquivo de separação para a OS " + ServiceCallId.ToString() + " não foi gerado");
                            }
 
-                           QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.parentId = '" + I.ToString() + "' AND T0.parentType = '191' AND T1.U_SBZ_DtSep IS NOT NULL");
+                           QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.parentId = '" + ServiceCallId.ToString() + "' AND T0.parentType = '191' AND T1.U_SBZ_DtSep IS NOT NULL");
                            if (!QueryOs.EoF)
                            {
-                              throw new Exception("Já foi gerada separação para a OS " + I.ToString());
+                              throw new Exception("Já foi gerada separação para a OS " + ServiceCallId.ToString());
                            }
 
                            // The transfer and the order update commit or roll back together.
@@ -116,40 +116,40 @@ namespace IntegracaoSync.BLL
                             // Orders whose call is marked as having service items get no transfer,
                             // and Documento stays empty.
                             if (!PossuiItensServico)
-                                Documento = BLLTransf.GerarTransferencia(OsTable, i, I, oForm);
-                            BLLOs.AtualizaOS(I, DAL.DALOrdemServico.tp_Os.Transferencia, BoObjectTypes.oStockTransfer, Documento, OsTable, i, "", "", false);
+                                Documento = BLLTransf.GerarTransferencia(OsTable, i, ServiceCallId, oForm);
+                            BLLOs.AtualizaOS(ServiceCallId, DAL.DALOrdemServico.tp_Os.Transferencia, BoObjectTypes.oStockTransfer, Documento, OsTable, i, "", "", false);
 
                            if (B1Connections.diCompany.InTransaction) { B1Connections.diCompany.EndTransaction(BoWfTransOpt.wf_Commit); }
                            break;
                         // Completion needs an earlier SEPA activity, no REME activity yet, and a
                         // separation date filled in.
                         case "CONCLUIDO":
-                           QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.parentId = '" + I.ToString() + "' AND T0.parentType = '191' AND T0.U_SBZ_Coletor = 'SEPA'");
+                           QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.parentId = '" + ServiceCallId.ToString() + "' AND T0.parentType = '191' AND T0.U_SBZ_Coletor = 'SEPA'");
                            if (QueryOs.EoF)
                            {
-                              throw new Exception("O arquivo de separação para a OS " + I.ToString() + " não foi gerado");
+                              throw new Exception("O arquivo de separação para a OS " + ServiceCallId.ToString() + " não foi gerado");
                            }
 
-                           QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.parentId = '" + I.ToString() + "' AND T0.parentType = '191' AND T0.U_SBZ_Coletor = 'REME'");
+                           QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.parentId = '" + ServiceCallId.ToString() + "' AND T0.parentType = '191' AND T0.U_SBZ_Coletor = 'REME'");
                            if (!QueryOs.EoF)
                            {
-                              throw new Exception("OS " + I.ToString() + " já foi concluída");
+                              throw new Exception("OS " + ServiceCallId.ToString() + " já foi concluída");
                            }
-                           QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.parentId = '" + I.ToString() + "' AND T0.parentType = '191' AND (T1.U_SBZ_DtSep IS NULL OR T1.U_SBZ_DtSep = '')");
+                           QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.parentId = '" + ServiceCallId.ToString() + "' AND T0.parentType = '191' AND (T1.U_SBZ_DtSep IS NULL OR T1.U_SBZ_DtSep = '')");
                            if (!QueryOs.EoF)
                            {
-                              throw new Exception("A data de separação da OS " + I.ToString() + " esta em branco");
+                              throw new Exception("A data de separação da OS " + ServiceCallId.ToString() + " esta em branco");
                            }
 
                            B1Connections.diCompany.StartTransaction();
                             // The delivery date comes from the first reading row, or from the
                             // order's execution date when there is no reading.
                             if (!PossuiItensServico)
-                                Documento = BLLEntrega.GerarEntrega(OsTable, i, I, oForm, BLLEntrega.tp_Doc.Esboco, DateTime.Parse((HorOsTable.Rows.Count > 0 ? HorOsTable.Columns.Item("colDtCol").Cells.Item(0) : OsTable.Columns.Item("colDtExec").Cells.Item(i)).Value.ToString().Trim()));
+                                Documento = BLLEntrega.GerarEntrega(OsTable, i, ServiceCallId, oForm, BLLEntrega.tp_Doc.Esboco, DateTime.Parse((HorOsTable.Rows.Count > 0 ? HorOsTable.Columns.Item("colDtCol").Cells.Item(0) : OsTable.Columns.Item("colDtExec").Cells.Item(i)).Value.ToString().Trim()));
                            // Readings are written inside the same transaction as the delivery and
                            // the order update.
                            BLLHorimetro.AtualizarHorimetro(HorOsTable);
-                           BLLOs.AtualizaOS(I, DAL.DALOrdemServico.tp_Os.Remessa, BoObjectTypes.oDeliveryNotes, Documento, OsTable, i, "", OsTable.Columns.Item("colTec").Cells.Item(i).Value.ToString().Trim(), true);
+                           BLLOs.AtualizaOS(ServiceCallId, DAL.DALOrdemServico.tp_Os.Remessa, BoObjectTypes.oDeliveryNotes, Documento, OsTable, i, "", OsTable.Columns.Item("colTec").Cells.Item(i).Value.ToString().Trim(), true);
 
                            if (B1Connections.diCompany.InTransaction) { B1Connections.diCompany.EndTransaction(BoWfTransOpt.wf_Commit); }
                            break;
@@ -157,7 +157,7 @@ namespace IntegracaoSync.BLL
                         case "TROCA DE PNEU":
                         case "CORRETIVA":
                            // These situations create a new corrective call instead of updating
-                           // call I.
+                           // call ServiceCallId.
                            OS = OsTable.Columns.Item("colOrd").Cells.Item(i).Value.ToString();
                            string CodNoSysOrigem = "";
                            // A code of 10 or more characters is the collector's own number and is
@@ -173,11 +173,11 @@ namespace IntegracaoSync.BLL
                            }
 
                            // Duplicate checks here match on the activity Details text, not on call
-                           // I. Quotes are doubled to keep the literal intact.
+                           // ServiceCallId. Quotes are doubled to keep the literal intact.
                            QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.Details = '" + OS.Trim().Replace("'", "''") + "' AND T0.parentType = '191' AND T0.U_SBZ_Coletor = 'CORR'");
                            if (!QueryOs.EoF)
                            {
-                              throw new Exception("Já foi gerada correção para a OS " + I.ToString());
+                              throw new Exception("Já foi gerada correção para a OS " + ServiceCallId.ToString());
                            }
                            QueryOs.DoQuery("SELECT * FROM OCLG T0 INNER JOIN OSCL T1 ON T0.parentId = T1.callId WHERE T0.Details = '" + OS.Trim().Replace("'", "''") + "' AND T0.parentType = '191' AND (T1.U_SBZ_DtSep IS NULL OR T1.U_SBZ_DtSep = '')");
                            if (!QueryOs.EoF)
@@ -189,8 +189,8 @@ namespace IntegracaoSync.BLL
                            // The new call's key is parsed as an int. A non-numeric return throws
                            // and rolls this order back.
                            v_CodOsB = int.Parse(BLLOs.GerarOrdemServico(i, oForm, sit, OsTable.Columns.Item("colTec").Cells.Item(i).Value.ToString().Trim(), CodNoSysOrigem));
-                           // Links the new call to the original call I.
-                           BLLOs.AtualizaOS(v_CodOsB, DAL.DALOrdemServico.tp_Os.Corretiva, OsTable, i, I.ToString());
+                           // Links the new call to the original call ServiceCallId.
+                           BLLOs.AtualizaOS(v_CodOsB, DAL.DALOrdemServico.tp_Os.Corretiva, OsTable, i, ServiceCallId.ToString());
 
                             if (!PossuiItensServico)
                                 Documento = BLLEntrega.GerarEntrega(OsTable, i, v_CodOsB, oForm, BLLEntrega.tp_Doc.Esboco, DateTime.Parse((HorOsTable.Rows.Count > 0 ? HorOsTable.Columns.Item("colDtCol").Cells.Item(0) : OsTable.Columns.Item("colDtExec").Cells.Item(i)).Value.ToString().Trim()));
@@ -449,7 +449,7 @@ namespace IntegracaoSync.BLL
         public void PreencherItens(Form oForm)
         {
             long OsArquivo;
-            int I;
+            int ServiceCallId;
             
             Matrix MatrizOs = ((Matrix)oForm.Items.Item("mtxOs").Specific);
             Matrix MatrizItemOs = ((Matrix)oForm.Items.Item("mtxItensOs").Specific);
@@ -459,7 +459,7 @@ namespace IntegracaoSync.BLL
             {
                if (MatrizOs.IsRowSelected(i))
                {
-                  I = LocalizaOS(((EditText)(MatrizOs.Columns.Item("colOrd").Cells.Item(i).Specific)).Value.ToString().Trim());
+                  ServiceCallId = LocalizaOS(((EditText)(MatrizOs.Columns.Item("colOrd").Cells.Item(i).Specific)).Value.ToString().Trim());
 
                   OsArquivo = long.Parse(((EditText)(MatrizOs.Columns.Item("colOrd").Cells.Item(i).Specific)).Value.ToString().Trim());
 
@@ -513,7 +513,7 @@ namespace IntegracaoSync.BLL
         public void PreencherHorimetro(Form oForm)
         {
             long OsArquivo;
-            int I;
+            int ServiceCallId;
             
             Matrix MatrizOs = ((Matrix)oForm.Items.Item("mtxOs").Specific);
             Matrix MatrizHorimetroOs = ((Matrix)oForm.Items.Item("mtxHorOs").Specific);
@@ -523,7 +523,7 @@ namespace IntegracaoSync.BLL
             {
                if (MatrizOs.IsRowSelected(i))
                {
-                  I = LocalizaOS(((EditText)(MatrizOs.Columns.Item("colOrd").Cells.Item(i).Specific)).Value.ToString().Trim());
+                  ServiceCallId = LocalizaOS(((EditText)(MatrizOs.Columns.Item("colOrd").Cells.Item(i).Specific)).Value.ToString().Trim());
                   OsArquivo = long.Parse(((EditText)(MatrizOs.Columns.Item("colOrd").Cells.Item(i).Specific)).Value.ToString().Trim());
                   if (Horimetro.GetByKey(OsArquivo) == true)
                   {
@@ -669,7 +669,7 @@ namespace IntegracaoSync.BLL
         /// </summary>
         public void CarregarTodosItens(Form oForm)
         {
-            long I;
+            long OsArquivo;
             
             Matrix MatrizOs = ((Matrix)oForm.Items.Item("mtxOs").Specific);
             Matrix MatrizItemOs = ((Matrix)oForm.Items.Item("mtxItensOs").Specific);
@@ -678,9 +678,9 @@ namespace IntegracaoSync.BLL
             for (int i = 1; i <= MatrizOs.RowCount; i++)
             {
                 // Parsed as long, as elsewhere, so that long collector codes fit.
-                I = long.Parse(((EditText)(MatrizOs.Columns.Item("colOrd").Cells.Item(i).Specific)).Value.ToString().Trim());
+                OsArquivo = long.Parse(((EditText)(MatrizOs.Columns.Item("colOrd").Cells.Item(i).Specific)).Value.ToString().Trim());
 
-                if (Itens.GetByKey(I) == true)
+                if (Itens.GetByKey(OsArquivo) == true)
                 {
                     DtItens.Rows.Clear();
                     for (int a = 0; a < Itens.Count; a++)
@@ -697,9 +697,9 @@ namespace IntegracaoSync.BLL
                 }
                 else
                 {
-                    LerArquivoItens(oForm, I);
+                    LerArquivoItens(oForm, OsArquivo);
                     Itens.ClearList();
-                    Itens.OrdemServico = I.ToString();
+                    Itens.OrdemServico = OsArquivo.ToString();
                     Itens.Item = "";
                     Itens.DescricaoItem = "";
                     Itens.Quantidade = "";

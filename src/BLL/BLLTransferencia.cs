@@ -24,7 +24,7 @@ namespace IntegracaoSync.BLL
             DALDepositos dalDepositos = new DALDepositos();
             DALItens dalItem = new DALItens();
             BLLConferenciaOSHorItens bllOsHrItens = new BLLConferenciaOSHorItens();
-            DALCartaoEquipamento dalCartaoDeliq = new DALCartaoEquipamento();
+            DALCartaoEquipamento dalCartaoEquip = new DALCartaoEquipamento();
             Recordset oRecCfgAut = (SAPbobsCOM.Recordset)B1WizardBase.B1Connections.diCompany.GetBusinessObject(BoObjectTypes.BoRecordset);
 
              if (!oServiceCalls.GetByKey((ServiceCallId)))
@@ -63,7 +63,7 @@ namespace IntegracaoSync.BLL
             {
                 if (Utils.Funcoes.IsMultiFilial())
                 {
-                    int filialId = dalCartaoDeliq.RetornaFilialByCall(oServiceCalls.ServiceCallID);
+                    int filialId = dalCartaoEquip.RetornaFilialByCall(oServiceCalls.ServiceCallID);
                     string deposito = dalDepositos.RetornaDepositoFilial(filialId.ToString());
                     // A blank lookup keeps the configured warehouse checked above.
                     if (!string.IsNullOrWhiteSpace(deposito))
