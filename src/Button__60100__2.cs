@@ -21,7 +21,7 @@ namespace IntegracaoSync
             bool BubbleEvent = pVal.ActionSuccess;
             SAPbouiCOM.Form oForm = B1Connections.theAppl.Forms.Item(pVal.FormUID);
 
-            SAPbouiCOM.Item oItem = ((SAPbouiCOM.Item)(oForm.Items.Item("2")));
+            SAPbouiCOM.Item oItem = oForm.Items.Item("2");
             SAPbouiCOM.Button oButton = ((SAPbouiCOM.Button)(oItem.Specific));
 
             if (oForm.Mode == BoFormMode.fm_ADD_MODE)

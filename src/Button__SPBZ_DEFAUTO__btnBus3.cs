@@ -34,7 +34,7 @@ namespace IntegracaoSync
             // An empty path means the dialog was cancelled, and the form is left as it was.
             if (!string.IsNullOrEmpty(fAuxiliar.SFile))
             {
-                ((SAPbouiCOM.UserDataSource)form.DataSources.UserDataSources.Item("DirQrC")).Value = fAuxiliar.SFile;
+                form.DataSources.UserDataSources.Item("DirQrC").Value = fAuxiliar.SFile;
                 // Add mode is kept; any other mode becomes update so that OK saves the new path.
                 if (form.Mode != SAPbouiCOM.BoFormMode.fm_ADD_MODE)
                     form.Mode = SAPbouiCOM.BoFormMode.fm_UPDATE_MODE;

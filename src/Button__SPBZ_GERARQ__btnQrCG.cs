@@ -33,7 +33,7 @@ namespace IntegracaoSync
          
             SAPbouiCOM.Form oForm = B1Connections.theAppl.Forms.Item(pVal.FormUID);
 
-            SAPbouiCOM.Item oItem = ((SAPbouiCOM.Item)(oForm.Items.Item("btnQrCG")));
+            SAPbouiCOM.Item oItem = oForm.Items.Item("btnQrCG");
             SAPbouiCOM.Button btnQrCG = ((SAPbouiCOM.Button)(oItem.Specific));
             GeraQRCode();
         }

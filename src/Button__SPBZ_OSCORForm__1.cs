@@ -26,7 +26,7 @@ namespace IntegracaoSync
             bool BubbleEvent = pVal.ActionSuccess;
             SAPbouiCOM.Form oForm = B1Connections.theAppl.Forms.Item(pVal.FormUID);
 
-            SAPbouiCOM.Item oItem = ((SAPbouiCOM.Item)(oForm.Items.Item("1")));
+            SAPbouiCOM.Item oItem = oForm.Items.Item("1");
             SAPbouiCOM.Button oButton = ((SAPbouiCOM.Button)(oItem.Specific));
 
             // Items are validated and saved only in update mode; in any other mode the form just

@@ -20,7 +20,7 @@ namespace IntegracaoSync
             bool BubbleEvent = pVal.ActionSuccess;
             SAPbouiCOM.Form oForm = B1Connections.theAppl.Forms.Item(pVal.FormUID);
 
-            SAPbouiCOM.Item oItem = ((SAPbouiCOM.Item)(oForm.Items.Item("chkMec")));
+            SAPbouiCOM.Item oItem = oForm.Items.Item("chkMec");
             SAPbouiCOM.CheckBox chkMec = ((SAPbouiCOM.CheckBox)(oItem.Specific));
 
             // Works on the form that raised the event.

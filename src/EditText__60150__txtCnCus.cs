@@ -22,7 +22,7 @@ namespace IntegracaoSync
             bool BubbleEvent = pVal.ActionSuccess;
             SAPbouiCOM.Form oForm = B1Connections.theAppl.Forms.Item(pVal.FormUID);
 
-            SAPbouiCOM.Item oItem = ((SAPbouiCOM.Item)(oForm.Items.Item("txtCnCus")));
+            SAPbouiCOM.Item oItem = oForm.Items.Item("txtCnCus");
             SAPbouiCOM.EditText oEditText = ((SAPbouiCOM.EditText)(oItem.Specific));
 
             // Key code 9 is Tab; a non-empty field keeps its value and opens nothing.

@@ -120,7 +120,7 @@ namespace IntegracaoSync
             oItemInicio.Left = oItem.Left + (oItem.Width + 5);
             oItemInicio.Top = oItem.Top;
             Button btnCarDesp = ((Button)(oItemInicio.Specific));
-            ((Button)(btnCarDesp)).Caption = "Despesas";
+            btnCarDesp.Caption = "Despesas";
             addBtnCadIten(oForm);
         }
 
@@ -135,7 +135,7 @@ namespace IntegracaoSync
             oItemInicio.Left = (oItem.Left * 3) -15;
             oItemInicio.Top = oItem.Top;
             Button btnCadIten = ((Button)(oItemInicio.Specific));
-            ((Button)(btnCadIten)).Caption = "Itens Corretivas";
+            btnCadIten.Caption = "Itens Corretivas";
         }
         
         [B1ListenerAttribute(BoEventTypes.et_FORM_LOAD, false)]

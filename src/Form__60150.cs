@@ -25,7 +25,7 @@ namespace IntegracaoSync
 
             try
             {
-                SAPbouiCOM.Item oItem = ((SAPbouiCOM.Item)(oForm.Items.Item("txtCnCus")));
+                SAPbouiCOM.Item oItem = oForm.Items.Item("txtCnCus");
 
             }
             catch
@@ -43,7 +43,7 @@ namespace IntegracaoSync
 
             try
             {
-                SAPbouiCOM.Item oItem = ((SAPbouiCOM.Item)(oForm.Items.Item("txtCnCus")));
+                SAPbouiCOM.Item oItem = oForm.Items.Item("txtCnCus");
             }
             catch
             {

@@ -32,7 +32,7 @@ namespace IntegracaoSync
             {
                 // Only the FieldID of the first row is needed to fetch the field metadata for
                 // removal.
-                string vRetorno = (string)rs.Fields.Item(0).Value.ToString().Trim();
+                string vRetorno = rs.Fields.Item(0).Value.ToString().Trim();
                 rs = null;
                 SAPbobsCOM.UserFieldsMD oUserFieldsMD = (SAPbobsCOM.UserFieldsMD)B1WizardBase.B1Connections.diCompany.GetBusinessObject(SAPbobsCOM.BoObjectTypes.oUserFields);
                 if (oUserFieldsMD.GetByKey("OCLG", int.Parse(vRetorno)) == true)
@@ -180,7 +180,7 @@ namespace IntegracaoSync
 
             // The icon is loaded from the application's startup folder and must be present at that
             // path.
-            B1WizardBase.B1Connections.theAppl.Menus.Item("mnuSync").Image = Application.StartupPath.ToString() + "\\Icone.bmp";
+            B1WizardBase.B1Connections.theAppl.Menus.Item("mnuSync").Image = Application.StartupPath + "\\Icone.bmp";
         }
 
         /*
@@ -199,13 +199,13 @@ namespace IntegracaoSync
             {
                 // Export/import mode is switched on before each GetBusinessObjectFromXML call.
                 B1WizardBase.B1Connections.diCompany.XmlExportType = SAPbobsCOM.BoXmlExportTypes.xet_ExportImportMode;
-                switch (B1WizardBase.B1Connections.diCompany.GetXMLobjectType(sXml, Convert.ToInt32(i)))
+                switch (B1WizardBase.B1Connections.diCompany.GetXMLobjectType(sXml, i))
                 {
                     case SAPbobsCOM.BoObjectTypes.oUserTables:
                         SAPbobsCOM.UserTablesMD oUserTablesMD = (SAPbobsCOM.UserTablesMD)B1WizardBase.B1Connections.diCompany.GetBusinessObject(SAPbobsCOM.BoObjectTypes.oUserTables);
                         // The object fetched just above is replaced by this one without being
                         // released. Only the object loaded from XML is released afterwards.
-                        oUserTablesMD = (SAPbobsCOM.UserTablesMD)B1WizardBase.B1Connections.diCompany.GetBusinessObjectFromXML(sXml, Convert.ToInt32(i));
+                        oUserTablesMD = (SAPbobsCOM.UserTablesMD)B1WizardBase.B1Connections.diCompany.GetBusinessObjectFromXML(sXml, i);
                         oPrg.Text = "Criando " + oUserTablesMD.TableName;
                         oPrg.Value = oPrg.Value + 1;
                         errCode = oUserTablesMD.Add();
@@ -214,7 +214,7 @@ namespace IntegracaoSync
                         break;
                     case SAPbobsCOM.BoObjectTypes.oUserFields:
                         SAPbobsCOM.UserFieldsMD oUserFieldsMD = (SAPbobsCOM.UserFieldsMD)B1WizardBase.B1Connections.diCompany.GetBusinessObject(SAPbobsCOM.BoObjectTypes.oUserFields);
-                        oUserFieldsMD = (SAPbobsCOM.UserFieldsMD)B1WizardBase.B1Connections.diCompany.GetBusinessObjectFromXML(sXml, Convert.ToInt32(i));
+                        oUserFieldsMD = (SAPbobsCOM.UserFieldsMD)B1WizardBase.B1Connections.diCompany.GetBusinessObjectFromXML(sXml, i);
                         oPrg.Text = "Criando " + oUserFieldsMD.Name;
                         oPrg.Value = oPrg.Value + 1;
                         errCode = oUserFieldsMD.Add();
@@ -251,15 +251,15 @@ namespace IntegracaoSync
 
             // GetUpperBound(0) is one less than the row count, which makes the loop inclusive. An
             // empty array gives -1, so the loop does not run.
-            for (int i = 0; i <= System.Convert.ToInt32(sFindColumns.GetUpperBound(0)); ++i)
+            for (int i = 0; i <= sFindColumns.GetUpperBound(0); ++i)
             {
                 // Column 0 of each row is the field alias and column 1 is its description.
-                oUserObjectMD.FindColumns.ColumnAlias = sFindColumns[i, 0].ToString().Trim();
-                oUserObjectMD.FindColumns.ColumnDescription = sFindColumns[i, 1].ToString().Trim();
+                oUserObjectMD.FindColumns.ColumnAlias = sFindColumns[i, 0].Trim();
+                oUserObjectMD.FindColumns.ColumnDescription = sFindColumns[i, 1].Trim();
                 oUserObjectMD.FindColumns.Add();
             }
 
-            for (int i = 0; i <= System.Convert.ToInt32(sChildTable.GetUpperBound(0)); ++i)
+            for (int i = 0; i <= sChildTable.GetUpperBound(0); ++i)
             {
                 oUserObjectMD.ChildTables.TableName = sChildTable[i];
                 oUserObjectMD.ChildTables.Add();

@@ -22,7 +22,7 @@ namespace IntegracaoSync
             bool BubbleEvent = pVal.ActionSuccess;
             SAPbouiCOM.Form oForm = B1Connections.theAppl.Forms.Item(pVal.FormUID);
 
-            SAPbouiCOM.Item oItem = ((SAPbouiCOM.Item)(oForm.Items.Item("lknCnCus")));
+            SAPbouiCOM.Item oItem = oForm.Items.Item("lknCnCus");
             SAPbouiCOM.LinkedButton lknCnCus = ((SAPbouiCOM.LinkedButton)(oItem.Specific));
 
             SAPbouiCOM.Form oFormSPBZ_CENCUS;
@@ -34,7 +34,7 @@ namespace IntegracaoSync
             string formUid = oForm.UniqueID;
 
             // The current U_SOLVITIX_CnCus value of OINS is passed as the picker's filter.
-            string formFilterCond = ((SAPbouiCOM.DBDataSource)(oForm.DataSources.DBDataSources.Item("OINS"))).GetValue("U_SOLVITIX_CnCus", 0).ToString().Trim();
+            string formFilterCond = oForm.DataSources.DBDataSources.Item("OINS").GetValue("U_SOLVITIX_CnCus", 0).ToString().Trim();
 
             // Passing this form's UniqueID lets the picker know which form to return the choice
             // to.

@@ -60,7 +60,7 @@ namespace IntegracaoSync.BLL
                     if (!String.IsNullOrEmpty(NumeroOSColetor.Trim()))
                         SAPActivities.Details = NumeroOSColetor;
                     else
-                        SAPActivities.Details = ServiceCall.ToString();
+                        SAPActivities.Details = ServiceCall;
                     break;
                 default:
                     break;

@@ -47,8 +47,8 @@ namespace IntegracaoSync.BLL
             // as the array, and its dimension code in colCdDim is used to look up the name.
             for (int i = 0; i <= CentroDeCusto.Length - 1; i++)
             {
-                DtCustos.Columns.Item("colCodRg").Cells.Item(i).Value = CentroDeCusto[i].ToString().Trim();
-                DtCustos.Columns.Item("colNmRg").Cells.Item(i).Value = new DAL.DALCentroDeCustos().RetornaNomeRegrasDeDistribuicao(CentroDeCusto[i].ToString().Trim(), DtCustos.Columns.Item("colCdDim").Cells.Item(i).Value.ToString().Trim());
+                DtCustos.Columns.Item("colCodRg").Cells.Item(i).Value = CentroDeCusto[i].Trim();
+                DtCustos.Columns.Item("colNmRg").Cells.Item(i).Value = new DAL.DALCentroDeCustos().RetornaNomeRegrasDeDistribuicao(CentroDeCusto[i].Trim(), DtCustos.Columns.Item("colCdDim").Cells.Item(i).Value.ToString().Trim());
             }
         }
         /// <summary>

@@ -53,9 +53,9 @@ namespace IntegracaoSync.BLL
                             //Caso exita, atualiza o horímetro desta máquina
                             if (oUserTable.GetByKey(oRecordset.Fields.Item("Code").Value.ToString().Trim()))
                             {
-                                DateTime data = DateTime.Parse(((string)oUserTable.UserFields.Fields.Item("U_Data").Value.ToString()));
+                                DateTime data = DateTime.Parse(oUserTable.UserFields.Fields.Item("U_Data").Value.ToString());
                                 string d = data.ToShortDateString();                                
-                                DateTime data2 = DateTime.Parse((string)dtConf.Columns.Item("colDt").Cells.Item(i).Value.ToString().Trim());
+                                DateTime data2 = DateTime.Parse(dtConf.Columns.Item("colDt").Cells.Item(i).Value.ToString().Trim());
 
                                 // A machine whose stored date already equals the reading date
                                 // aborts the whole batch, and every update made so far is rolled
@@ -69,8 +69,8 @@ namespace IntegracaoSync.BLL
                                     // Both readings must parse as int. A blank or fractional value
                                     // aborts the batch with this message. horatu is parsed only as
                                     // a presence check and is not used afterwards.
-                                    hora = int.Parse((string)dtConf.Columns.Item("colHrApon").Cells.Item(i).Value.ToString().Trim());
-                                    horatu = int.Parse((string)dtConf.Columns.Item("colHrAnt").Cells.Item(i).Value.ToString().Trim());
+                                    hora = int.Parse(dtConf.Columns.Item("colHrApon").Cells.Item(i).Value.ToString().Trim());
+                                    horatu = int.Parse(dtConf.Columns.Item("colHrAnt").Cells.Item(i).Value.ToString().Trim());
                                 }
                                 catch
                                 {                                   
@@ -100,7 +100,7 @@ namespace IntegracaoSync.BLL
                                 oUserTable.UserFields.Fields.Item("U_Horim").Value = Manuthorimetro.ToString().Trim();
 
                                 SAPbobsCOM.Field oField = oUserTable.UserFields.Fields.Item("U_Data");
-                                data2 = DateTime.Parse((string)dtConf.Columns.Item("colDt").Cells.Item(i).Value.ToString().Trim());
+                                data2 = DateTime.Parse(dtConf.Columns.Item("colDt").Cells.Item(i).Value.ToString().Trim());
                                 // The date is stored as dd/MM/yyyy. Later comparisons parse it
                                 // back with DateTime.Parse, so the culture must read that format.
                                 oField.Value = data2.ToString("dd/MM/yyyy");
@@ -125,11 +125,11 @@ namespace IntegracaoSync.BLL
                     if (dtConf.Columns.Item("colAtu").Cells.Item(i).Value.ToString().Trim() == "Y")
                     {
                         Mac = dtConf.Columns.Item("colMaq").Cells.Item(i).Value.ToString().Trim();
-                        DateTime data2 = DateTime.Parse((string)dtConf.Columns.Item("colDt").Cells.Item(i).Value.ToString().Trim());
+                        DateTime data2 = DateTime.Parse(dtConf.Columns.Item("colDt").Cells.Item(i).Value.ToString().Trim());
                         // Same key format as the file lines: machine + yyyyMMdd + time. Linha maps
                         // each key back to its grid row.
                         MacDt = data2.ToString("yyyyMMdd");
-                        MacHr = (string)dtConf.Columns.Item("colHr").Cells.Item(i).Value.ToString().Trim();
+                        MacHr = dtConf.Columns.Item("colHr").Cells.Item(i).Value.ToString().Trim();
                         maqHora.Add(Mac + MacDt + MacHr);
                         Linha.Add(i);
                     }
@@ -159,9 +159,9 @@ namespace IntegracaoSync.BLL
                     if (contador >= 0)
                     {
                         Mac = dtConf.Columns.Item("colMaq").Cells.Item(contador).Value.ToString().Trim();
-                        DateTime data2 = DateTime.Parse((string)dtConf.Columns.Item("colDt").Cells.Item(contador).Value.ToString().Trim());
+                        DateTime data2 = DateTime.Parse(dtConf.Columns.Item("colDt").Cells.Item(contador).Value.ToString().Trim());
                         MacDt = data2.ToString("yyyyMMdd");
-                        MacHr = (string)dtConf.Columns.Item("colHr").Cells.Item(contador).Value.ToString().Trim();
+                        MacHr = dtConf.Columns.Item("colHr").Cells.Item(contador).Value.ToString().Trim();
                         oUserTable = B1Connections.diCompany.UserTables.Item("HORIMETRO");
                         //Procura a máquina na tabela customizada
                         oRecordset.DoQuery(String.Format("SELECT * FROM [@HORIMETRO] WHERE U_Emp = '{0}'", EscaparSql(DALItens.RetornaCodigoItem(Mac))));
@@ -170,9 +170,9 @@ namespace IntegracaoSync.BLL
                             //Caso exita, atualiza o horímetro desta máquina
                             if (oUserTable.GetByKey(oRecordset.Fields.Item("Code").Value.ToString().Trim()))
                             {
-                                DateTime data = DateTime.Parse(((string)oUserTable.UserFields.Fields.Item("U_Data").Value.ToString()));
+                                DateTime data = DateTime.Parse(oUserTable.UserFields.Fields.Item("U_Data").Value.ToString());
                                 string d = data.ToShortDateString();                                
-                                data2 = DateTime.Parse((string)dtConf.Columns.Item("colDt").Cells.Item(contador).Value.ToString().Trim());
+                                data2 = DateTime.Parse(dtConf.Columns.Item("colDt").Cells.Item(contador).Value.ToString().Trim());
                                 
                                 if (d == data2.ToShortDateString())
                                 {
@@ -212,9 +212,9 @@ namespace IntegracaoSync.BLL
                         //Caso exita, atualiza o horímetro desta máquina
                         if (oUserTable.GetByKey(oRecordset.Fields.Item("Code").Value.ToString().Trim()))
                         {
-                            DateTime data = DateTime.Parse(((string)oUserTable.UserFields.Fields.Item("U_Data").Value.ToString()));
+                            DateTime data = DateTime.Parse(oUserTable.UserFields.Fields.Item("U_Data").Value.ToString());
                             string d = data.ToShortDateString();
-                            DateTime data2 = DateTime.Parse((string)dtConf.Columns.Item("colDt").Cells.Item(i).Value.ToString().Trim());
+                            DateTime data2 = DateTime.Parse(dtConf.Columns.Item("colDt").Cells.Item(i).Value.ToString().Trim());
                             string d2 = data2.ToShortDateString();
                             if (d2 == d)
                             {
@@ -245,7 +245,7 @@ namespace IntegracaoSync.BLL
                         string dir = new DAL.DALConfiguracaoAutomacao().RetornaDiretorioRetorno();                        
                         // The folder name is ddMMyyyy followed by HHmmss. For example 9:05:07 gives
                         // "...090507".
-                        string strPathD = Path.Combine(dir, DateTime.Today.Date.ToString("ddMMyyyy").ToString().Trim() + DateTime.Now.ToString("HHmmss"));
+                        string strPathD = Path.Combine(dir, DateTime.Today.Date.ToString("ddMMyyyy").Trim() + DateTime.Now.ToString("HHmmss"));
                         if (!Directory.Exists(strPathD))
                         {
                             Directory.CreateDirectory(strPathD);
@@ -309,10 +309,10 @@ namespace IntegracaoSync.BLL
                     // colLin holds the 1-based line number in the file.
                     dt.Columns.Item("colLin").Cells.Item(dt.Rows.Count - 1).Value = contador.ToString();
                     dt.Columns.Item("colAtu").Cells.Item(dt.Rows.Count - 1).Value = "N";
-                    dt.Columns.Item("colMaq").Cells.Item(dt.Rows.Count - 1).Value = linhaArray[0].ToString().Trim();
+                    dt.Columns.Item("colMaq").Cells.Item(dt.Rows.Count - 1).Value = linhaArray[0].Trim();
                     // Here the table is matched on the raw machine code from the file, without the
                     // item-code conversion that Processar uses.
-                    oRecordset.DoQuery(string.Format("SELECT U_Hor FROM [@HORIMETRO] WHERE U_Emp = '{0}'", EscaparSql(linhaArray[0].ToString().Trim())));
+                    oRecordset.DoQuery(string.Format("SELECT U_Hor FROM [@HORIMETRO] WHERE U_Emp = '{0}'", EscaparSql(linhaArray[0].Trim())));
                     if (!oRecordset.EoF)
                     {
                         dt.Columns.Item("colHrAnt").Cells.Item(dt.Rows.Count - 1).Value = oRecordset.Fields.Item(0).Value.ToString().Trim();
@@ -321,18 +321,18 @@ namespace IntegracaoSync.BLL
                     {
                         // A machine missing from the table stops the load. Rows added before it
                         // stay in the grid, because the matrix is still loaded in finally.
-                        throw new Exception(string.Format("Horimetro para a maquina {0} não encontrado", linhaArray[0].ToString().Trim()));
+                        throw new Exception(string.Format("Horimetro para a maquina {0} não encontrado", linhaArray[0].Trim()));
                     }
 
                     // The reading is parsed as a double. Processar later requires this value to be
                     // an integer.
-                    dt.Columns.Item("colHrApon").Cells.Item(dt.Rows.Count - 1).Value = double.Parse(linhaArray[1].ToString().Trim());
-                    dt.Columns.Item("colDt").Cells.Item(dt.Rows.Count - 1).Value = linhaArray[2].ToString().Trim();
-                    dt.Columns.Item("colHr").Cells.Item(dt.Rows.Count - 1).Value = linhaArray[3].ToString().Trim();
+                    dt.Columns.Item("colHrApon").Cells.Item(dt.Rows.Count - 1).Value = double.Parse(linhaArray[1].Trim());
+                    dt.Columns.Item("colDt").Cells.Item(dt.Rows.Count - 1).Value = linhaArray[2].Trim();
+                    dt.Columns.Item("colHr").Cells.Item(dt.Rows.Count - 1).Value = linhaArray[3].Trim();
 
                     //Trazendo Técnico responsável
 
-                    oRecordset.DoQuery("select StreetNo from oitm join oins on oins.itemCode = oitm.ItemCode where codebars = '" + EscaparSql(linhaArray[0].ToString().Trim()) + "' and oins.status = 'A'");
+                    oRecordset.DoQuery("select StreetNo from oitm join oins on oins.itemCode = oitm.ItemCode where codebars = '" + EscaparSql(linhaArray[0].Trim()) + "' and oins.status = 'A'");
                     // The technician comes from the StreetNo of an active equipment card whose
                     // item barcode equals the machine code.
                     dt.Columns.Item("colTec").Cells.Item(dt.Rows.Count - 1).Value = oRecordset.Fields.Item(0).Value.ToString().Trim();
@@ -387,9 +387,9 @@ namespace IntegracaoSync.BLL
                         //Caso exita, atualiza o horímetro desta máquina
                         if (oUserTable.GetByKey(oRecordset.Fields.Item("Code").Value.ToString().Trim()))
                         {
-                            DateTime data = DateTime.Parse(((string)oUserTable.UserFields.Fields.Item("U_Data").Value.ToString()));
+                            DateTime data = DateTime.Parse(oUserTable.UserFields.Fields.Item("U_Data").Value.ToString());
                             string d = data.ToShortDateString();
-                            DateTime data2 = DateTime.Parse((string)DtHor.Columns.Item("colDtCol").Cells.Item(i).Value.ToString().Trim());
+                            DateTime data2 = DateTime.Parse(DtHor.Columns.Item("colDtCol").Cells.Item(i).Value.ToString().Trim());
                             string d2 = data2.ToShortDateString();
                             // A reading dated the same day as the stored one is rejected.
                             if (d == d2)
@@ -398,10 +398,10 @@ namespace IntegracaoSync.BLL
                             }
                             try
                             {
-                                hora = int.Parse((string)DtHor.Columns.Item("colHor").Cells.Item(i).Value.ToString().Trim());
+                                hora = int.Parse(DtHor.Columns.Item("colHor").Cells.Item(i).Value.ToString().Trim());
                                 // The previous reading is taken from the table and is only checked
                                 // for being a number.
-                                horatu = int.Parse((string)oRecordset.Fields.Item("U_Hor").Value.ToString().Trim());
+                                horatu = int.Parse(oRecordset.Fields.Item("U_Hor").Value.ToString().Trim());
                             }
                             catch
                             {
@@ -428,7 +428,7 @@ namespace IntegracaoSync.BLL
                             oUserTable.UserFields.Fields.Item("U_Horim").Value = Manuthorimetro.ToString().Trim();                           
                             // Here the date is stored in the current culture's short date format,
                             // not in dd/MM/yyyy as in Processar.
-                            oUserTable.UserFields.Fields.Item("U_Data").Value = DateTime.Parse((string)DtHor.Columns.Item("colDtCol").Cells.Item(i).Value.ToString().Trim()).ToShortDateString();
+                            oUserTable.UserFields.Fields.Item("U_Data").Value = DateTime.Parse(DtHor.Columns.Item("colDtCol").Cells.Item(i).Value.ToString().Trim()).ToShortDateString();
 
                             // This update is not wrapped in a transaction, and errors are only
                             // shown in a message box.
@@ -441,7 +441,7 @@ namespace IntegracaoSync.BLL
             catch (Exception erro)
             {
 
-                B1Connections.theAppl.MessageBox(erro.Message.ToString(), 1, "Ok", "", "");
+                B1Connections.theAppl.MessageBox(erro.Message, 1, "Ok", "", "");
             }
 
 

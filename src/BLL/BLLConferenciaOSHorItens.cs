@@ -233,7 +233,7 @@ namespace IntegracaoSync.BLL
 
                      // The folder name is the date as ddMMyyyy followed by HHmmss. At 9:05:07 the
                      // suffix is "090507". Rows handled in the same second share a folder.
-                     string valorDirDestino = Path.Combine(DirDestino, DateTime.Today.Date.ToString("ddMMyyyy").ToString().Trim() + DateTime.Now.ToString("HHmmss"));
+                     string valorDirDestino = Path.Combine(DirDestino, DateTime.Today.Date.ToString("ddMMyyyy").Trim() + DateTime.Now.ToString("HHmmss"));
 
                      //cria a pasta
                      if (!Directory.Exists(valorDirDestino)) { Directory.CreateDirectory(valorDirDestino); }
@@ -334,16 +334,16 @@ namespace IntegracaoSync.BLL
                     String[] Vetor = line.Split('|');
 
                     Dt.Columns.Item("colLin").Cells.Item(Dt.Rows.Count - 1).Value = Linha.ToString();
-                    Dt.Columns.Item("colOrd").Cells.Item(Dt.Rows.Count - 1).Value = Vetor[0].ToString().Trim();
+                    Dt.Columns.Item("colOrd").Cells.Item(Dt.Rows.Count - 1).Value = Vetor[0].Trim();
 
-                    Dt.Columns.Item("colSit").Cells.Item(Dt.Rows.Count - 1).Value = Vetor[1].ToString().Trim();
-                    Dt.Columns.Item("colDtExec").Cells.Item(Dt.Rows.Count - 1).Value = Vetor[2].ToString().Trim();
-                    Dt.Columns.Item("colHrIni").Cells.Item(Dt.Rows.Count - 1).Value = Vetor[4].ToString().Trim();
-                    Dt.Columns.Item("colDtFin").Cells.Item(Dt.Rows.Count - 1).Value = Vetor[3].ToString().Trim();
-                    Dt.Columns.Item("colHrFin").Cells.Item(Dt.Rows.Count - 1).Value = Vetor[5].ToString().Trim();
-                    Dt.Columns.Item("colPau").Cells.Item(Dt.Rows.Count - 1).Value = Vetor[6].ToString().Trim();
-                    Dt.Columns.Item("colObs").Cells.Item(Dt.Rows.Count - 1).Value = Vetor[7].ToString().Trim();
-                    Dt.Columns.Item("colTec").Cells.Item(Dt.Rows.Count - 1).Value = Vetor[8].ToString().Trim();
+                    Dt.Columns.Item("colSit").Cells.Item(Dt.Rows.Count - 1).Value = Vetor[1].Trim();
+                    Dt.Columns.Item("colDtExec").Cells.Item(Dt.Rows.Count - 1).Value = Vetor[2].Trim();
+                    Dt.Columns.Item("colHrIni").Cells.Item(Dt.Rows.Count - 1).Value = Vetor[4].Trim();
+                    Dt.Columns.Item("colDtFin").Cells.Item(Dt.Rows.Count - 1).Value = Vetor[3].Trim();
+                    Dt.Columns.Item("colHrFin").Cells.Item(Dt.Rows.Count - 1).Value = Vetor[5].Trim();
+                    Dt.Columns.Item("colPau").Cells.Item(Dt.Rows.Count - 1).Value = Vetor[6].Trim();
+                    Dt.Columns.Item("colObs").Cells.Item(Dt.Rows.Count - 1).Value = Vetor[7].Trim();
+                    Dt.Columns.Item("colTec").Cells.Item(Dt.Rows.Count - 1).Value = Vetor[8].Trim();
                 }
             }
             catch (Exception ex)
@@ -386,13 +386,13 @@ namespace IntegracaoSync.BLL
                 String[] Vetor = line.Split('|');
 
                 Dt.Columns.Item("colLin").Cells.Item(Dt.Rows.Count - 1).Value = Linha.ToString();
-                Dt.Columns.Item("colOrd").Cells.Item(Dt.Rows.Count - 1).Value = Vetor[0].ToString().Trim();
+                Dt.Columns.Item("colOrd").Cells.Item(Dt.Rows.Count - 1).Value = Vetor[0].Trim();
 
-                Dt.Columns.Item("colCdProd").Cells.Item(Dt.Rows.Count - 1).Value = Vetor[1].ToString().Trim();
-                Dt.Columns.Item("colDesc").Cells.Item(Dt.Rows.Count - 1).Value = Vetor[3].ToString().Trim();
+                Dt.Columns.Item("colCdProd").Cells.Item(Dt.Rows.Count - 1).Value = Vetor[1].Trim();
+                Dt.Columns.Item("colDesc").Cells.Item(Dt.Rows.Count - 1).Value = Vetor[3].Trim();
                 // The quantity is parsed with the current culture. A bad number throws out of this
                     // method after the file is closed.
-                Dt.Columns.Item("colQtdApn").Cells.Item(Dt.Rows.Count - 1).Value = double.Parse(Vetor[2].ToString().Trim());
+                Dt.Columns.Item("colQtdApn").Cells.Item(Dt.Rows.Count - 1).Value = double.Parse(Vetor[2].Trim());
             }
             }
             finally
@@ -428,11 +428,11 @@ namespace IntegracaoSync.BLL
                 String[] Vetor = line.Split('|');
 
                 Dt.Columns.Item("colLin").Cells.Item(Dt.Rows.Count - 1).Value = Linha.ToString();
-                Dt.Columns.Item("colOrd").Cells.Item(Dt.Rows.Count - 1).Value = Vetor[4].ToString().Trim();
+                Dt.Columns.Item("colOrd").Cells.Item(Dt.Rows.Count - 1).Value = Vetor[4].Trim();
 
-                Dt.Columns.Item("colMaq").Cells.Item(Dt.Rows.Count - 1).Value = Vetor[0].ToString().Trim();
-                Dt.Columns.Item("colHor").Cells.Item(Dt.Rows.Count - 1).Value = double.Parse(Vetor[1].ToString().Trim());
-                Dt.Columns.Item("colDtCol").Cells.Item(Dt.Rows.Count - 1).Value = Vetor[2].ToString().Trim();
+                Dt.Columns.Item("colMaq").Cells.Item(Dt.Rows.Count - 1).Value = Vetor[0].Trim();
+                Dt.Columns.Item("colHor").Cells.Item(Dt.Rows.Count - 1).Value = double.Parse(Vetor[1].Trim());
+                Dt.Columns.Item("colDtCol").Cells.Item(Dt.Rows.Count - 1).Value = Vetor[2].Trim();
             }
             }
             finally

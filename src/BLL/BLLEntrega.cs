@@ -79,7 +79,7 @@ namespace IntegracaoSync.BLL
                 // Recupera o código de depósito atravez do técnico
                 oDocument.Lines.WarehouseCode = oDALDepositos.RetornaDeposito(oSc.TechnicianCode.ToString());
                 oDocument.Lines.CFOPCode = "5949";
-                ((UserFields)oDocument.Lines.UserFields).Fields.Item("U_SBZ_Os").Value = ("" + oSc.ServiceCallID).Trim();
+                oDocument.Lines.UserFields.Fields.Item("U_SBZ_Os").Value = ("" + oSc.ServiceCallID).Trim();
 
                 // Any failure while looking up or assigning cost codes is swallowed, so the line
                 // is still added without them.

@@ -39,7 +39,7 @@ namespace IntegracaoSync.BLL
 
             // The folder name is ddMMyyyy plus two-digit hour, minute and second, e.g. 5 March 2024
             // at 09:07:03 gives "05032024090703".
-            strPath = string.Format("{0}{1}{2}{3}", DateTime.Today.Date.ToString("ddMMyyyy").ToString().Trim(),DateTime.Now.ToString("HH"), DateTime.Now.ToString("mm"), DateTime.Now.ToString("ss"));
+            strPath = string.Format("{0}{1}{2}{3}", DateTime.Today.Date.ToString("ddMMyyyy").Trim(),DateTime.Now.ToString("HH"), DateTime.Now.ToString("mm"), DateTime.Now.ToString("ss"));
             strPath = Path.Combine(strDiretorio, strPath);
 
             // Verificar se o diretório existe

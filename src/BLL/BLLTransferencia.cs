@@ -80,7 +80,7 @@ namespace IntegracaoSync.BLL
                 oStockTransfer.Lines.ItemCode = dalItem.RetornaCodigoItem(oDtGrid.Columns.Item("colCdProd").Cells.Item(i1).Value.ToString().Trim());
                 oStockTransfer.Lines.Quantity = BLLFuncoes.TropicalizaNumero(oDtGrid.Columns.Item("colQtdApn").Cells.Item(i1).Value.ToString().Trim());
                 oStockTransfer.Lines.WarehouseCode = WhsCodDestino;
-                oStockTransfer.Lines.FromWarehouseCode = oStockTransfer.FromWarehouse.ToString();
+                oStockTransfer.Lines.FromWarehouseCode = oStockTransfer.FromWarehouse;
                 // The DI API line collection starts with one line, so each row fills the current
                 // line and Add then appends the line the next row writes to.
                 oStockTransfer.Lines.Add();

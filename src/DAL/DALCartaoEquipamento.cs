@@ -27,7 +27,7 @@ namespace IntegracaoSync.DAL
         {
             Recordset rs = (Recordset)B1WizardBase.B1Connections.diCompany.GetBusinessObject(BoObjectTypes.BoRecordset);
 
-            rs.DoQuery(String.Format("SELECT T0.insID FROM OINS T0 INNER JOIN OITM T1 ON T0.ItemCode = T1.ItemCode WHERE T1.CodeBars = '{0}'", CodigoBarra.ToString().Replace("'", "''")));
+            rs.DoQuery(String.Format("SELECT T0.insID FROM OINS T0 INNER JOIN OITM T1 ON T0.ItemCode = T1.ItemCode WHERE T1.CodeBars = '{0}'", CodigoBarra.Replace("'", "''")));
 
             if (rs.RecordCount > 0)
             {
