@@ -23,19 +23,16 @@ namespace IntegracaoSync
             SAPbouiCOM.Item oItem = oForm.Items.Item("chkMec");
             SAPbouiCOM.CheckBox chkMec = ((SAPbouiCOM.CheckBox)(oItem.Specific));
 
-            // Works on the form that raised the event.
-            SAPbouiCOM.Form formEmployeesInfo = oForm;
-
-            if (((CheckBox)(formEmployeesInfo.Items.Item("chkMec").Specific)).Checked == true)
+            if (((CheckBox)(oForm.Items.Item("chkMec").Specific)).Checked == true)
             {
                 // Focus is moved to item "69" first, since the focused item cannot be disabled.
                 oForm.ActiveItem = "69";
-                formEmployeesInfo.Items.Item("MecResp").Enabled = false;
-                ((SAPbouiCOM.ComboBox)(formEmployeesInfo.Items.Item("MecResp").Specific)).Select("", SAPbouiCOM.BoSearchKey.psk_ByValue);
+                oForm.Items.Item("MecResp").Enabled = false;
+                ((SAPbouiCOM.ComboBox)(oForm.Items.Item("MecResp").Specific)).Select("", SAPbouiCOM.BoSearchKey.psk_ByValue);
             }
             else
             {
-                formEmployeesInfo.Items.Item("MecResp").Enabled = true;
+                oForm.Items.Item("MecResp").Enabled = true;
             }
         }
     }

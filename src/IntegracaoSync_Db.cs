@@ -40,7 +40,6 @@ namespace IntegracaoSync
                 // Pauses after removing the field before any other metadata work begins.
                 System.Threading.Thread.Sleep(5000);
             }
-            if (rs != null)
             rs = null;
             GC.Collect();
 

@@ -48,8 +48,7 @@ namespace IntegracaoSync
             // Renumbers so "#" runs 1..n with no gaps, for example 1,2,4 becomes 1,2,3.
             for (int i = 0; i < oForm.DataSources.DataTables.Item(DataTable).Rows.Count; i++)
             {
-                int r = i + 1;
-                oForm.DataSources.DataTables.Item(DataTable).SetValue(DTField, i, r.ToString());
+                oForm.DataSources.DataTables.Item(DataTable).SetValue(DTField, i, (i + 1).ToString());
             }
             oMtx.LoadFromDataSourceEx(true);
         }

@@ -22,10 +22,7 @@ namespace IntegracaoSync.BLL
         public void GerarArquivoOs(SAPbouiCOM.Form oForm)
         {
 
-            // This recordset is replaced by the DAL result on the next statement.
-            SAPbobsCOM.Recordset oRst = (SAPbobsCOM.Recordset)
-                                                      B1WizardBase.B1Connections.diCompany.GetBusinessObject(
-                                                          SAPbobsCOM.BoObjectTypes.BoRecordset);
+            SAPbobsCOM.Recordset oRst;
             int CodTec = 0;
             StringBuilder OS = new StringBuilder();
 
@@ -89,10 +86,7 @@ namespace IntegracaoSync.BLL
                 var dalConfAut = new DAL.DALConfiguracaoAutomacao();
                 var deposito = new DAL.DALDepositos();
                 OS.Append("|");
-                SAPbobsCOM.Recordset oRecCfgAut = (SAPbobsCOM.Recordset)
-                       B1WizardBase.B1Connections.diCompany.GetBusinessObject(
-                           SAPbobsCOM.BoObjectTypes.BoRecordset);
-                oRecCfgAut = dalConfAut.RetornaDados();
+                SAPbobsCOM.Recordset oRecCfgAut = dalConfAut.RetornaDados();
                 // A blank company source warehouse aborts the whole export, even when a customer
                 // or branch warehouse would later replace it. It stops on the first row, before any
                 // file of the export is written.

@@ -52,8 +52,7 @@ namespace IntegracaoSync.BLL
                 var dalConfAut = new DAL.DALConfiguracaoAutomacao();
                 var deposito = new DAL.DALDepositos();
                 OS.Append("|");
-                SAPbobsCOM.Recordset oRecCfgAut = (SAPbobsCOM.Recordset)B1WizardBase.B1Connections.diCompany.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);
-                oRecCfgAut = dalConfAut.RetornaDados();
+                SAPbobsCOM.Recordset oRecCfgAut = dalConfAut.RetornaDados();
                 // A blank company source warehouse aborts the export with nothing written for the
                 // order file.
                 if (oRecCfgAut.Fields.Item("U_DepOri").Value.ToString().Trim() == "")

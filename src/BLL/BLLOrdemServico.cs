@@ -17,9 +17,7 @@ namespace IntegracaoSync.BLL
             BLLAtividades bclAtividade = new BLLAtividades();
 
 
-            ServiceCalls OS = default(ServiceCalls);
-
-            OS = ((ServiceCalls)(B1WizardBase.B1Connections.diCompany.GetBusinessObject(BoObjectTypes.oServiceCalls)));
+            ServiceCalls OS = ((ServiceCalls)(B1WizardBase.B1Connections.diCompany.GetBusinessObject(BoObjectTypes.oServiceCalls)));
             int activityCode = 0;
 
             try
@@ -89,9 +87,7 @@ namespace IntegracaoSync.BLL
             BLLAtividades bclAtividade = new BLLAtividades();
 
 
-            ServiceCalls OS = default(ServiceCalls);
-
-            OS = ((ServiceCalls)(B1WizardBase.B1Connections.diCompany.GetBusinessObject(BoObjectTypes.oServiceCalls)));
+            ServiceCalls OS = ((ServiceCalls)(B1WizardBase.B1Connections.diCompany.GetBusinessObject(BoObjectTypes.oServiceCalls)));
             int activityCode = 0;
 
             try
@@ -159,9 +155,7 @@ namespace IntegracaoSync.BLL
         {            
             //Criar atividades nas OS caso o cliente tenha a configuração.
             BLLAtividades bclAtividade = new BLLAtividades();
-            ServiceCalls OS = default(ServiceCalls);
-
-            OS = ((ServiceCalls)(B1WizardBase.B1Connections.diCompany.GetBusinessObject(BoObjectTypes.oServiceCalls)));
+            ServiceCalls OS = ((ServiceCalls)(B1WizardBase.B1Connections.diCompany.GetBusinessObject(BoObjectTypes.oServiceCalls)));
             try
             {
 
@@ -312,9 +306,7 @@ namespace IntegracaoSync.BLL
         {
             //Criar atividades nas OS caso o cliente tenha a configuração.
             BLLAtividades bclAtividade = new BLLAtividades();
-            ServiceCalls OS = default(ServiceCalls);
-
-            OS = ((ServiceCalls)(B1WizardBase.B1Connections.diCompany.GetBusinessObject(BoObjectTypes.oServiceCalls)));
+            ServiceCalls OS = ((ServiceCalls)(B1WizardBase.B1Connections.diCompany.GetBusinessObject(BoObjectTypes.oServiceCalls)));
             try
             {
 
@@ -402,11 +394,9 @@ namespace IntegracaoSync.BLL
 
             Documents document = (Documents)(B1WizardBase.B1Connections.diCompany.GetBusinessObject(BoObjectTypes.oDeliveryNotes));//Atribui a variável o objeto de Entrega
 
-            ServiceCalls _ServiceCalls = default(ServiceCalls);
-            _ServiceCalls = ((ServiceCalls)(B1WizardBase.B1Connections.diCompany.GetBusinessObject(BoObjectTypes.oServiceCalls)));
+            ServiceCalls _ServiceCalls = ((ServiceCalls)(B1WizardBase.B1Connections.diCompany.GetBusinessObject(BoObjectTypes.oServiceCalls)));
 
-            CustomerEquipmentCards _CustomerEquipmentCards = default(CustomerEquipmentCards);
-            _CustomerEquipmentCards = ((CustomerEquipmentCards)(B1WizardBase.B1Connections.diCompany.GetBusinessObject(BoObjectTypes.oCustomerEquipmentCards)));
+            CustomerEquipmentCards _CustomerEquipmentCards = ((CustomerEquipmentCards)(B1WizardBase.B1Connections.diCompany.GetBusinessObject(BoObjectTypes.oCustomerEquipmentCards)));
 
             SAPbouiCOM.DataTable dtbHorimetroOs = oForm.DataSources.DataTables.Item("DtHorOs");
 
@@ -530,8 +520,7 @@ namespace IntegracaoSync.BLL
             }
             int retVal;
 
-            Recordset recordSetR = (Recordset)(B1WizardBase.B1Connections.diCompany.GetBusinessObject(BoObjectTypes.BoRecordset));
-            recordSetR = new DALOrdemServico().RetornaEntregas(ServiceCallId);
+            Recordset recordSetR = new DALOrdemServico().RetornaEntregas(ServiceCallId);
 
             ServiceCalls _ServiceCalls = (ServiceCalls)(B1WizardBase.B1Connections.diCompany.GetBusinessObject(BoObjectTypes.oServiceCalls));
 

@@ -25,7 +25,7 @@ namespace IntegracaoSync.BLL
             DALItens dalItem = new DALItens();
             BLLConferenciaOSHorItens bllOsHrItens = new BLLConferenciaOSHorItens();
             DALCartaoEquipamento dalCartaoEquip = new DALCartaoEquipamento();
-            Recordset oRecCfgAut = (SAPbobsCOM.Recordset)B1WizardBase.B1Connections.diCompany.GetBusinessObject(BoObjectTypes.BoRecordset);
+            Recordset oRecCfgAut;
 
              if (!oServiceCalls.GetByKey((ServiceCallId)))
             {

@@ -50,8 +50,7 @@ namespace IntegracaoSync.Entidades
         /// </summary>
         public void AddDictionary()
         {
-            List<HorimetroOs> newList = new List<HorimetroOs>();
-            newList = new List<HorimetroOs>(List);
+            List<HorimetroOs> newList = new List<HorimetroOs>(List);
             Dictionary.Add(OrdemServico, newList);
         }
         public void ClearList()

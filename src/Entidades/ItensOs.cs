@@ -49,11 +49,9 @@ namespace IntegracaoSync.Entidades
 
         public void AddDictionary()
         {
-            var TemporaryList = new List<ItensOs>();
-
             // A copy is stored so that a later ClearList on the buffer does not empty the list
             // already kept for this order.
-            TemporaryList = new List<ItensOs>(this.List);
+            var TemporaryList = new List<ItensOs>(this.List);
 
             // Dictionary.Add throws if this order number was already added; call Remove first to
             // replace it.
