@@ -25,8 +25,8 @@ namespace IntegracaoSync
             SAPbouiCOM.Item oItem = oForm.Items.Item("txtCnCus");
             SAPbouiCOM.EditText oEditText = ((SAPbouiCOM.EditText)(oItem.Specific));
 
-            // Key code 9 is Tab; a non-empty field keeps its value and opens nothing.
-            if (pVal.CharPressed == 9 && oEditText.Value.ToString() == "")
+            // A non-empty field keeps its value and opens nothing.
+            if (pVal.CharPressed == (int)System.Windows.Forms.Keys.Tab && oEditText.Value.ToString() == "")
             {
                 SAPbouiCOM.Form oFormSPBZ_CENCUS;
               
