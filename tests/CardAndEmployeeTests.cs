@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>J9: cost centres on the equipment card (60150); J10: the mechanic flag on the employee (60100).</summary>
+    /// <summary>Cost centres on the equipment card (60150) and the mechanic flag on the employee (60100).</summary>
     public class CardAndEmployeeTests
     {
         static string Company()

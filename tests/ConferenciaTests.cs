@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>J5 (menu mnuConfHor) and J6 (menu mnuConfOsHor): checking the collectors' return files.</summary>
+    /// <summary>Checking the collectors' return files: hour meters (menu mnuConfHor) and service orders (menu mnuConfOsHor).</summary>
     public class ConferenciaTests
     {
         // A company with settings whose return folder is a temp folder, machine SN1/SN2/SN3 (item code =

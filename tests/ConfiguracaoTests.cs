@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>J3 (automation settings, menu mnuConfAuto) and J4 (ideal kits, menu mnuConfKits).</summary>
+    /// <summary>Automation settings (menu mnuConfAuto) and ideal kits (menu mnuConfKits).</summary>
     public class ConfiguracaoTests
     {
         static string Company()

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>J2: the "Gerar arquivos" form (menu mnuGerArq) writes the collectors' files.</summary>
+    /// <summary>The "Gerar arquivos" form (menu mnuGerArq) writes the collectors' files.</summary>
     public class GerarArquivosTests : IDisposable
     {
         // Settings: origin warehouse 01, control user 5 (employee 10). Technician 20 works with
@@ -154,7 +154,7 @@ INSERT INTO OSCL (callID, DocNum, customer, itemCode, technician, problemTyp, ca
             var db = Company();
             Assert.Contains("status: 3 Arquivos gerados", Run(db, "btnArqSep"));
             // Call 2 has its SEPA activity and a separation date, and gets a second P1 line equal to
-            // its first; call 1 gets its date (J6 sets it) and technician 23, who works with mechanic 21 too.
+            // its first; call 1 gets its date (the service-order check sets it) and technician 23, who works with mechanic 21 too.
             AddOn.Exec(db, "UPDATE OSCL SET U_SBZ_DtSep = '2024-02-01', technician = 23 WHERE callID = 1; INSERT INTO OHEM (empID, firstName, lastName, U_Mecanico, U_empID) VALUES (23,'Rui','Tecnico','N',21);"
                 + "INSERT INTO \"@SPBZ_ITENS_OS\" (Code, Name, U_OSCode, U_ItemCode, U_Quantity, U_ItemClass) VALUES ('3','3','2','P1',3,'2')");
             var output = Run(db, "btnArqTrab", "btnArqTrab");

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>J7 (service call form 60110's extras) and J8 (corrective items form SPBZ_OSCORForm).</summary>
+    /// <summary>The service call form 60110's extras and the corrective items form SPBZ_OSCORForm.</summary>
     public class ServiceCallTests
     {
         const string Items = "\"@SPBZ_ITENS_OS\"";
