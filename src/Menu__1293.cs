@@ -11,11 +11,8 @@ namespace IntegracaoSync
         {
             MenuUID = "1293";
         }
-        /// <summary>
-        /// Registered for the after-click event even though the method name says before.
-        /// </summary>
         [B1ListenerAttribute(BoEventTypes.et_MENU_CLICK, false)]
-        public virtual void OnBeforeMenuClick(SAPbouiCOM.MenuEvent pVal)
+        public virtual void OnAfterMenuClick(SAPbouiCOM.MenuEvent pVal)
         {
             SAPbouiCOM.Form oForm = B1Connections.theAppl.Forms.ActiveForm;
             SAPbouiCOM.Matrix oMtx = null;
