@@ -99,7 +99,7 @@ namespace IntegracaoSync
             }
             else
             {
-                sConnectionString = System.Environment.GetCommandLineArgs().GetValue(1).ToString();
+                sConnectionString = System.Environment.GetCommandLineArgs()[1];
             }
 
             // Conecta ao SBO

@@ -17,9 +17,8 @@ namespace IntegracaoSync.DAL
         public Recordset RetornaUtilizacao()
         {
             Recordset oRec = (Recordset)B1Connections.diCompany.GetBusinessObject(BoObjectTypes.BoRecordset);
-            // string.Format has no arguments here, so the text is passed unchanged.
             oRec.DoQuery(
-                string.Format("SELECT Id, Usage FROM OUSG"));
+                "SELECT Id, Usage FROM OUSG");
             return oRec;
         }
     }
