@@ -45,14 +45,14 @@ namespace IntegracaoSync
                 //Condição para a lista do técnico
                 oCFLs = form.ChooseFromLists;
 
-                SAPbouiCOM.ChooseFromListCreationParams oCFLCreationParams2 = (SAPbouiCOM.ChooseFromListCreationParams)(B1Connections.theAppl.CreateObject(SAPbouiCOM.BoCreatableObjectType.cot_ChooseFromListCreationParams));
-                oCFLCreationParams2.MultiSelection = false;
-                oCFLCreationParams2.ObjectType = "171";
+                SAPbouiCOM.ChooseFromListCreationParams oCFLCreationParams = (SAPbouiCOM.ChooseFromListCreationParams)(B1Connections.theAppl.CreateObject(SAPbouiCOM.BoCreatableObjectType.cot_ChooseFromListCreationParams));
+                oCFLCreationParams.MultiSelection = false;
+                oCFLCreationParams.ObjectType = "171";
                 // The UniqueID must be unused on the form; adding it twice throws and lands in the
                 // catch.
-                oCFLCreationParams2.UniqueID = "CFLMec";
+                oCFLCreationParams.UniqueID = "CFLMec";
 
-                oCFL = oCFLs.Add(oCFLCreationParams2);
+                oCFL = oCFLs.Add(oCFLCreationParams);
 
                 oCons = oCFL.GetConditions();
 

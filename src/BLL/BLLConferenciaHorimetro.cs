@@ -53,14 +53,14 @@ namespace IntegracaoSync.BLL
                             //Caso exita, atualiza o horímetro desta máquina
                             if (oUserTable.GetByKey(oRecordset.Fields.Item("Code").Value.ToString().Trim()))
                             {
-                                DateTime data = DateTime.Parse(oUserTable.UserFields.Fields.Item("U_Data").Value.ToString());
-                                string d = data.ToShortDateString();                                
-                                DateTime data2 = DateTime.Parse(dtConf.Columns.Item("colDt").Cells.Item(i).Value.ToString().Trim());
+                                DateTime dataGravada = DateTime.Parse(oUserTable.UserFields.Fields.Item("U_Data").Value.ToString());
+                                string dGravada = dataGravada.ToShortDateString();                                
+                                DateTime dataLeitura = DateTime.Parse(dtConf.Columns.Item("colDt").Cells.Item(i).Value.ToString().Trim());
 
                                 // A machine whose stored date already equals the reading date
                                 // aborts the whole batch, and every update made so far is rolled
                                 // back.
-                                if (d == data2.ToShortDateString())
+                                if (dGravada == dataLeitura.ToShortDateString())
                                 {
                                     throw new Exception(String.Format("Maquina {0} já foi atualizada", Mac));
                                 }
@@ -100,10 +100,10 @@ namespace IntegracaoSync.BLL
                                 oUserTable.UserFields.Fields.Item("U_Horim").Value = Manuthorimetro.ToString().Trim();
 
                                 SAPbobsCOM.Field oField = oUserTable.UserFields.Fields.Item("U_Data");
-                                data2 = DateTime.Parse(dtConf.Columns.Item("colDt").Cells.Item(i).Value.ToString().Trim());
+                                dataLeitura = DateTime.Parse(dtConf.Columns.Item("colDt").Cells.Item(i).Value.ToString().Trim());
                                 // The date is stored as dd/MM/yyyy. Later comparisons parse it
                                 // back with DateTime.Parse, so the culture must read that format.
-                                oField.Value = data2.ToString("dd/MM/yyyy");
+                                oField.Value = dataLeitura.ToString("dd/MM/yyyy");
 
                                 oUserTable.Update();
                             }
@@ -125,10 +125,10 @@ namespace IntegracaoSync.BLL
                     if (dtConf.Columns.Item("colAtu").Cells.Item(i).Value.ToString().Trim() == "Y")
                     {
                         Mac = dtConf.Columns.Item("colMaq").Cells.Item(i).Value.ToString().Trim();
-                        DateTime data2 = DateTime.Parse(dtConf.Columns.Item("colDt").Cells.Item(i).Value.ToString().Trim());
+                        DateTime dataLeitura = DateTime.Parse(dtConf.Columns.Item("colDt").Cells.Item(i).Value.ToString().Trim());
                         // Same key format as the file lines: machine + yyyyMMdd + time. Linha maps
                         // each key back to its grid row.
-                        MacDt = data2.ToString("yyyyMMdd");
+                        MacDt = dataLeitura.ToString("yyyyMMdd");
                         MacHr = dtConf.Columns.Item("colHr").Cells.Item(i).Value.ToString().Trim();
                         maqHora.Add(Mac + MacDt + MacHr);
                         Linha.Add(i);
@@ -159,8 +159,8 @@ namespace IntegracaoSync.BLL
                     if (contador >= 0)
                     {
                         Mac = dtConf.Columns.Item("colMaq").Cells.Item(contador).Value.ToString().Trim();
-                        DateTime data2 = DateTime.Parse(dtConf.Columns.Item("colDt").Cells.Item(contador).Value.ToString().Trim());
-                        MacDt = data2.ToString("yyyyMMdd");
+                        DateTime dataLeitura = DateTime.Parse(dtConf.Columns.Item("colDt").Cells.Item(contador).Value.ToString().Trim());
+                        MacDt = dataLeitura.ToString("yyyyMMdd");
                         MacHr = dtConf.Columns.Item("colHr").Cells.Item(contador).Value.ToString().Trim();
                         oUserTable = B1Connections.diCompany.UserTables.Item("HORIMETRO");
                         //Procura a máquina na tabela customizada
@@ -170,11 +170,11 @@ namespace IntegracaoSync.BLL
                             //Caso exita, atualiza o horímetro desta máquina
                             if (oUserTable.GetByKey(oRecordset.Fields.Item("Code").Value.ToString().Trim()))
                             {
-                                DateTime data = DateTime.Parse(oUserTable.UserFields.Fields.Item("U_Data").Value.ToString());
-                                string d = data.ToShortDateString();                                
-                                data2 = DateTime.Parse(dtConf.Columns.Item("colDt").Cells.Item(contador).Value.ToString().Trim());
+                                DateTime dataGravada = DateTime.Parse(oUserTable.UserFields.Fields.Item("U_Data").Value.ToString());
+                                string dGravada = dataGravada.ToShortDateString();                                
+                                dataLeitura = DateTime.Parse(dtConf.Columns.Item("colDt").Cells.Item(contador).Value.ToString().Trim());
                                 
-                                if (d == data2.ToShortDateString())
+                                if (dGravada == dataLeitura.ToShortDateString())
                                 {
                                     aux = true;
                                 }
@@ -212,11 +212,11 @@ namespace IntegracaoSync.BLL
                         //Caso exita, atualiza o horímetro desta máquina
                         if (oUserTable.GetByKey(oRecordset.Fields.Item("Code").Value.ToString().Trim()))
                         {
-                            DateTime data = DateTime.Parse(oUserTable.UserFields.Fields.Item("U_Data").Value.ToString());
-                            string d = data.ToShortDateString();
-                            DateTime data2 = DateTime.Parse(dtConf.Columns.Item("colDt").Cells.Item(i).Value.ToString().Trim());
-                            string d2 = data2.ToShortDateString();
-                            if (d2 == d)
+                            DateTime dataGravada = DateTime.Parse(oUserTable.UserFields.Fields.Item("U_Data").Value.ToString());
+                            string dGravada = dataGravada.ToShortDateString();
+                            DateTime dataLeitura = DateTime.Parse(dtConf.Columns.Item("colDt").Cells.Item(i).Value.ToString().Trim());
+                            string dLeitura = dataLeitura.ToShortDateString();
+                            if (dLeitura == dGravada)
                             {
                             }
                             else
@@ -387,12 +387,12 @@ namespace IntegracaoSync.BLL
                         //Caso exita, atualiza o horímetro desta máquina
                         if (oUserTable.GetByKey(oRecordset.Fields.Item("Code").Value.ToString().Trim()))
                         {
-                            DateTime data = DateTime.Parse(oUserTable.UserFields.Fields.Item("U_Data").Value.ToString());
-                            string d = data.ToShortDateString();
-                            DateTime data2 = DateTime.Parse(DtHor.Columns.Item("colDtCol").Cells.Item(i).Value.ToString().Trim());
-                            string d2 = data2.ToShortDateString();
+                            DateTime dataGravada = DateTime.Parse(oUserTable.UserFields.Fields.Item("U_Data").Value.ToString());
+                            string dGravada = dataGravada.ToShortDateString();
+                            DateTime dataLeitura = DateTime.Parse(DtHor.Columns.Item("colDtCol").Cells.Item(i).Value.ToString().Trim());
+                            string dLeitura = dataLeitura.ToShortDateString();
                             // A reading dated the same day as the stored one is rejected.
-                            if (d == d2)
+                            if (dGravada == dLeitura)
                             {
                                 throw new Exception(String.Format("Maquina {0} já foi atualizada", Mac));
                             }
