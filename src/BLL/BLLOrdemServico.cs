@@ -212,13 +212,13 @@ namespace IntegracaoSync.BLL
                             double dTempPausa = double.Parse(DtOs.Columns.Item("colPau").Cells.Item(Row).Value.ToString().Trim());
                             DateTime dtFim = DateTime.Parse(DtOs.Columns.Item("colDtFin").Cells.Item(Row).Value.ToString().Trim().Substring(0, 10) + " " + DtOs.Columns.Item("colHrFin").Cells.Item(Row).Value.ToString().Trim() + ":00");
 
-                            TimeSpan x= dtFim.Subtract(dtInicio);
+                            TimeSpan duracao= dtFim.Subtract(dtInicio);
 
                             // Worked time is the span between start and end in minutes less the
                             // pause minutes. Example: start 08:00, end 10:30, pause 15 gives 150 -
                             // 15 = 135 minutes. An end before the start or a pause larger than the
                             // span gives a negative total, which is stored as is.
-                            double total = x.TotalMinutes - dTempPausa;
+                            double total = duracao.TotalMinutes - dTempPausa;
                             
                             OS.UserFields.Fields.Item("U_SBZ_TempTot").Value = total.ToString();
                             OS.UserFields.Fields.Item("U_SBZ_TempTotHor").Value = TempoTotalEmHoras(total);  
@@ -289,11 +289,11 @@ namespace IntegracaoSync.BLL
             // Splits a minute count into whole hours and remaining minutes. Example: 135 gives 2
             // and 15, written as "02:15"; 1500 gives "25:00", since hours are not wrapped at 24. A
             // fractional input keeps its fraction in the minutes part, e.g. 90.5 gives "01:30.5".
-            double iMin = Math.Floor(pTempo / 60);
-            double iSeg = pTempo - iMin * 60;
+            double dHoras = Math.Floor(pTempo / 60);
+            double dMinutos = pTempo - dHoras * 60;
 
             //Monta a string no formato da variável passada no formulario
-            ret = iMin.ToString().Trim().PadLeft(2, '0') + ":" + iSeg.ToString().Trim().PadLeft(2, '0');
+            ret = dHoras.ToString().Trim().PadLeft(2, '0') + ":" + dMinutos.ToString().Trim().PadLeft(2, '0');
 
             return ret;
         }
@@ -359,9 +359,9 @@ namespace IntegracaoSync.BLL
                             double dTempPausa = double.Parse(DtOs.Columns.Item("colPau").Cells.Item(Row).Value.ToString().Trim());
                             DateTime dtFim = DateTime.Parse(DtOs.Columns.Item("colDtFin").Cells.Item(Row).Value.ToString().Trim().Substring(0, 10) + " " + DtOs.Columns.Item("colHrFin").Cells.Item(Row).Value.ToString().Trim() + ":00");
 
-                            TimeSpan x = dtFim.Subtract(dtInicio);
+                            TimeSpan duracao = dtFim.Subtract(dtInicio);
 
-                            double total = x.TotalMinutes - dTempPausa;
+                            double total = duracao.TotalMinutes - dTempPausa;
 
                             OS.UserFields.Fields.Item("U_SBZ_TempTot").Value = total.ToString();
                                                         OS.UserFields.Fields.Item("U_SBZ_TempTotHor").Value = TempoTotalEmHoras(total);  
