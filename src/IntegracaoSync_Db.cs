@@ -201,10 +201,7 @@ namespace IntegracaoSync
                 switch (B1WizardBase.B1Connections.diCompany.GetXMLobjectType(sXml, i))
                 {
                     case SAPbobsCOM.BoObjectTypes.oUserTables:
-                        SAPbobsCOM.UserTablesMD oUserTablesMD = (SAPbobsCOM.UserTablesMD)B1WizardBase.B1Connections.diCompany.GetBusinessObject(SAPbobsCOM.BoObjectTypes.oUserTables);
-                        // The object fetched just above is replaced by this one without being
-                        // released. Only the object loaded from XML is released afterwards.
-                        oUserTablesMD = (SAPbobsCOM.UserTablesMD)B1WizardBase.B1Connections.diCompany.GetBusinessObjectFromXML(sXml, i);
+                        SAPbobsCOM.UserTablesMD oUserTablesMD = (SAPbobsCOM.UserTablesMD)B1WizardBase.B1Connections.diCompany.GetBusinessObjectFromXML(sXml, i);
                         oPrg.Text = "Criando " + oUserTablesMD.TableName;
                         oPrg.Value = oPrg.Value + 1;
                         errCode = oUserTablesMD.Add();
@@ -212,8 +209,7 @@ namespace IntegracaoSync
                         GC.Collect();
                         break;
                     case SAPbobsCOM.BoObjectTypes.oUserFields:
-                        SAPbobsCOM.UserFieldsMD oUserFieldsMD = (SAPbobsCOM.UserFieldsMD)B1WizardBase.B1Connections.diCompany.GetBusinessObject(SAPbobsCOM.BoObjectTypes.oUserFields);
-                        oUserFieldsMD = (SAPbobsCOM.UserFieldsMD)B1WizardBase.B1Connections.diCompany.GetBusinessObjectFromXML(sXml, i);
+                        SAPbobsCOM.UserFieldsMD oUserFieldsMD = (SAPbobsCOM.UserFieldsMD)B1WizardBase.B1Connections.diCompany.GetBusinessObjectFromXML(sXml, i);
                         oPrg.Text = "Criando " + oUserFieldsMD.Name;
                         oPrg.Value = oPrg.Value + 1;
                         errCode = oUserFieldsMD.Add();

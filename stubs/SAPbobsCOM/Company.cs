@@ -53,7 +53,6 @@ namespace SAPbobsCOM
                 case BoObjectTypes.oDrafts: return new Documents("ODRF", "DRF1", type);
                 case BoObjectTypes.oStockTransfer: return new StockTransfer();
                 case BoObjectTypes.oCustomerEquipmentCards: return new CustomerEquipmentCards();
-                case BoObjectTypes.oUserTables: return new UserTablesMD();
                 case BoObjectTypes.oUserFields: return new UserFieldsMD();
                 case BoObjectTypes.oUserObjectsMD: return new UserObjectsMD();
                 case BoObjectTypes.oQueryCategories: return new QueryCategories();
